@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+
+namespace ObteMex
+{
+    /// <summary>
+    /// A TableView subclass that adds nothing yet.
+    /// </summary>
+    public class MenuTableView: TableView
+    {
+        public MenuTableView()
+        {
+
+        }
+    }
+}
