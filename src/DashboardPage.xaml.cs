@@ -1,9 +1,6 @@
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using Xamarin.Forms;
-using ObteMex.components.lists;
-using ObteMex.components.datacontrollers;
-using ObteMex.helpers.networking;
 
 namespace ObteMex
 {

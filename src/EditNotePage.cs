@@ -7,8 +7,10 @@ namespace ObteMex
         NoteDataObject _data;
         bool _NewNote = true, _Loading;
 
+#if __IOS__
         Foundation.NSObject showKeyboardNotificationObject;
         Foundation.NSObject hideKeyboardNotificationObject;
+#endif
 
         public EditNotePage(NoteDataObject data, bool newNote = true)
         {
@@ -116,7 +118,7 @@ namespace ObteMex
         {
             if (sucess)
             {
-                RenmeRenNotes.ToDo = _NewNote ? RenmeRenNotes.ActionOnAppear.NotePosted : RenmeRenNotes.ActionOnAppear.NoteEdit;
+                RenmeRenNotes.ToDo = _NewNote ? RenmeRenNotes.ActionOnAppear.add : RenmeRenNotes.ActionOnAppear.update;
                 RenmeRenNotes.NoteSaved(data);
 
                 Navigation.PopAsync();

@@ -29,7 +29,9 @@ namespace ObteMex
 
         private bool _Loading;
 
+#if __IOS__
         private Foundation.NSObject showKeyboardNotificationObject, hideKeyboardNotificationObject;
+#endif
 
         private bool dueDateChange;
 

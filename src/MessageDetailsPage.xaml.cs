@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Newtonsoft.Json;
-using ObteMex.helpers;
 using static ObteMex.MessagesPage;
 using static ObteMex.NetworkCom;
 using Xamarin.Essentials;

@@ -1,5 +1,4 @@
 using System;
-using ObteMex.pages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -152,7 +152,7 @@ namespace ObteMex
 
             // Only pending requests can be acted on. For any other status, the email switch and
             // the Book/Pending buttons are removed from the page.
-            if (Data.Status != PetRequestStatus.Pending)
+            if (Data.Status != PPCDataTypes.OrderStatus.pending)
             {
                 customerInfoTable.Remove(emailCustomerCell);
                 MainContent.Children.Remove(ButtonContent);

@@ -1,6 +1,6 @@
 using System;
 using Xamarin.Forms;
-using PPCDataTypes;
+using static ObteMex.PPCDataTypes;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;

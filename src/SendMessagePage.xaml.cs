@@ -11,8 +11,10 @@ namespace ObteMex
         /// <summary>
         /// iOS keyboard observer handles; nothing in this file registers or removes them.
         /// </summary>
+#if __IOS__
         Foundation.NSObject showKeyboardNotificationObject;
         Foundation.NSObject hideKeyboardNotificationObject;
+#endif
 
         public SendMessagePage(NewMessageData data, string customerName)
         {

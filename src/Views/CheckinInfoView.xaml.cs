@@ -64,8 +64,8 @@ namespace ObteMex.Views
         /// </summary>
         public async Task TappAnimation()
         {
-            await FadeTo(.3, 100);
-            await FadeTo(1, 100);
+            await this.FadeTo(.3, 100);
+            await this.FadeTo(1, 100);
         }
     }
 }
