@@ -59,8 +59,9 @@ namespace ObteMex
         {
             client = new HttpClient();
             // This creates a new HttpClient, which drops any default headers such as a previously
-            // added auth-token. It also switches every later BuildUrlString call to liveUrl.
-            hostUrl = liveUrl;
+            // added auth-token. It also switches every later BuildUrlString call to the API address
+            // in the setting OBTEMEX_API_URL, or liveUrl when that is not set.
+            hostUrl = Environment.GetEnvironmentVariable("OBTEMEX_API_URL") ?? liveUrl;
         }
 
         #region Login Authentication 
@@ -559,9 +560,10 @@ namespace ObteMex
 
         public static async void GetBioAuthTermsAsync(NetworkSucessCallBackDelegate<string> callBack)
         {
-            // This is an absolute address and does not use hostUrl. The raw text goes to the
-            // callback whether the request succeeds or fails.
-            var response = await client.GetAsync(new Uri("https://www.vendor.example/bioauthtos.txt"));
+            // This is an absolute address, from the setting OBTEMEX_TERMS_URL when it is set, and
+            // does not use hostUrl. The raw text goes to the callback whether the request succeeds
+            // or fails.
+            var response = await client.GetAsync(new Uri(Environment.GetEnvironmentVariable("OBTEMEX_TERMS_URL") ?? "https://www.vendor.example/bioauthtos.txt"));
             string content = await response.Content.ReadAsStringAsync();
             if (response.IsSuccessStatusCode)
             {
