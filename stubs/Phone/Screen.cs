@@ -197,7 +197,7 @@ namespace ObteMex.Phone
         {
             if (e == null || (e is VisualElement ve && !ve.IsVisible)) yield break;
             if (e is Label l) { if (!string.IsNullOrWhiteSpace(LabelText(l))) yield return Flat(LabelText(l)).Trim(); yield break; }
-            if (e is Button b) { yield return Flat(b.Text); yield break; }
+            if (e is Button b) { if (!string.IsNullOrEmpty(b.Text)) yield return Flat(b.Text); yield break; }
             foreach (var child in ((IElementController)e).LogicalChildren)
                 foreach (var t in Texts(child)) yield return t;
         }
@@ -266,6 +266,14 @@ namespace ObteMex.Phone
                     else
                         lines.AppendLine($"{indent}{Flat(LabelText(label))}");
                     return;
+            }
+            if (e is Layout<View> overlaid && overlaid.Children.OfType<Button>().Count() == 1 && overlaid.Children.All(c => c is Button || c is Label || c is Image)
+                && overlaid.Children.OfType<Button>().First() is Button plain && string.IsNullOrEmpty(plain.Text))
+            {
+                // A button drawn under its labels (such as a hub button): one button, read by its labels.
+                string text = string.Join(" | ", Texts(overlaid));
+                Add("Button", text, $"Button: {text}", _ => { plain.SendPressed(); plain.SendClicked(); plain.SendReleased(); });
+                return;
             }
             if (tap != null && e is View view)
             {
