@@ -9,10 +9,23 @@ namespace ObteMex.Headless
     /// </summary>
     public static class Head
     {
+        static Phone.Phone phone;
+
+        /// <summary>
+        /// Starts the app on the phone stand-in with its files in dataFolder; in a process that has
+        /// started it before, the same phone starts a new app.
+        /// </summary>
         public static Phone.Phone SetUp(string dataFolder)
         {
-            var phone = new Phone.Phone(dataFolder);
-            phone.Run(() => DependencyService.RegisterSingleton<ILoadingPageService>(new LoadingPageService(phone)));
+            if (phone == null)
+            {
+                phone = new Phone.Phone(dataFolder);
+                phone.Run(() => DependencyService.RegisterSingleton<ILoadingPageService>(new LoadingPageService(phone)));
+            }
+            else
+            {
+                phone.UseDataFolder(dataFolder);
+            }
             phone.Start(() => new App());
             return phone;
         }

@@ -203,6 +203,7 @@ namespace ObteMex
             }
             catch (Exception e)
             {
+                System.Console.Error.WriteLine("DEBUGX " + e);
                 App.DisplayErrorAlert("Network Data Error", "There was a problem reading the data from RenmeRen. Please try again later.");
                 App.ReturnHome();
             }

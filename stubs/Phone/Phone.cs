@@ -54,7 +54,7 @@ namespace ObteMex.Phone
                 Device.Info = new PhoneDeviceInfo();
                 Device.SetIdiom(TargetIdiom.Phone);
                 DependencyService.RegisterSingleton<ISystemResourcesProvider>(new SystemResources());
-                DependencyService.RegisterSingleton<IDeserializer>(new PropertiesFile(dataFolder));
+                DependencyService.RegisterSingleton<IDeserializer>(new PropertiesFile());
                 MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) => openPrompts.Add(args));
                 MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, args) => openPrompts.Add(args));
             });
@@ -87,7 +87,20 @@ namespace ObteMex.Phone
         /// <summary>Starts the app as the platform does: MainPage shows, then Application.SendStart.</summary>
         public void Start(Func<Application> createApp)
         {
-            Run(() => createApp().SendStart());
+            Run(() =>
+            {
+                openPrompts.Clear();
+                overlay = null;
+                shownCells.Clear();
+                createApp().SendStart();
+            });
+        }
+
+        /// <summary>Moves the phone's files to another folder, as for another phone.</summary>
+        public void UseDataFolder(string dataFolder)
+        {
+            System.IO.Directory.CreateDirectory(dataFolder);
+            DeviceScreen.DataFolder = dataFolder;
         }
 
         /// <summary>Sends the app to sleep, which saves Application.Properties.</summary>

@@ -63,7 +63,7 @@ namespace ObteMex.Phone
                 return new MemoryStream(await client.GetByteArrayAsync(uri, cancellationToken));
         }
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public IIsolatedStorageFile GetUserStoreForApplication() => new FolderStorage(Path.Combine(Devices.DeviceScreen.DataFolder, "store"));
         public void OpenUriAction(Uri uri) => Devices.DeviceScreen.Show($"[launcher] opening {uri}");
 
         public void StartTimer(TimeSpan interval, Func<bool> callback)
@@ -106,6 +106,26 @@ namespace ObteMex.Phone
         protected override void DisableTimer() => running = false;
     }
 
+    /// <summary>The app's own file store (the image cache) in a folder of the data folder.</summary>
+    class FolderStorage : IIsolatedStorageFile
+    {
+        readonly string root;
+
+        public FolderStorage(string root)
+        {
+            this.root = root;
+            Directory.CreateDirectory(root);
+        }
+
+        string Full(string path) => Path.Combine(root, path);
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTime(Full(path))));
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access));
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
+    }
+
     class SystemResources : ISystemResourcesProvider
     {
         public IResourceDictionary GetSystemResources() => new ResourceDictionary();
@@ -114,12 +134,7 @@ namespace ObteMex.Phone
     /// <summary>Keeps Application.Properties in properties.json in the data folder.</summary>
     class PropertiesFile : IDeserializer
     {
-        readonly string path;
-
-        public PropertiesFile(string folder)
-        {
-            path = Path.Combine(folder, "properties.json");
-        }
+        string path => Path.Combine(Devices.DeviceScreen.DataFolder, "properties.json");
 
         public Task<IDictionary<string, object>> DeserializePropertiesAsync()
         {

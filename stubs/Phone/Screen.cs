@@ -279,7 +279,8 @@ namespace ObteMex.Phone
             {
                 string text = string.Join(" | ", Texts(view));
                 Add("Tap", text, $"{text} (tap)", _ => tap.SendTapped(view));
-                return;
+                // Switches and buttons inside a tappable view are shown (and used) on their own too.
+                if (!((IElementController)e).LogicalChildren.Any(Interactive)) return;
             }
             foreach (var child in ((IElementController)e).LogicalChildren.ToList()) Walk(child);
         }
@@ -288,8 +289,8 @@ namespace ObteMex.Phone
         {
             if (sw.Parent is Layout<View> layout)
             {
-                var label = layout.Children.TakeWhile(c => c != sw).OfType<Label>().LastOrDefault();
-                if (label != null) return LabelText(label);
+                var before = layout.Children.TakeWhile(c => c != sw).LastOrDefault(c => Texts(c).Any());
+                if (before != null) return string.Join(" ", Texts(before));
             }
             return "";
         }

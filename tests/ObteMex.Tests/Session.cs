@@ -1,0 +1,100 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+using ObteMex.Headless;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ObteMex.Tests
+{
+    /// <summary>
+    /// A fresh API server replacement on a free port, and the app started through the head's own
+    /// set-up on the phone stand-in, with the app's settings pointing at that server.
+    /// </summary>
+    public sealed class Session : IDisposable
+    {
+        public static readonly string Root = FindRoot();
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "obtemex-" + Guid.NewGuid().ToString("N"));
+        public string Url { get; }
+        public Phone.Phone Phone { get; private set; }
+        readonly Process server;
+        readonly HttpClient http = new HttpClient();
+
+        public Session(string user = "anna", string password = "pets4all", bool noSensor = false)
+        {
+            Directory.CreateDirectory(Folder);
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Url = $"http://127.0.0.1:{port}";
+            var start = new ProcessStartInfo("dotnet", $"\"{ServerDll()}\" --urls {Url}") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            start.Environment["OBTEMEX_SERVER_DATA"] = Path.Combine(Folder, "server");
+            server = Process.Start(start);
+            for (int i = 0; i < 200; i++)
+            {
+                try { if (http.GetAsync(Url + "/bioauthtos.txt").Result.IsSuccessStatusCode) break; } catch (AggregateException) { }
+                Thread.Sleep(100);
+            }
+            Environment.SetEnvironmentVariable("OBTEMEX_API_URL", Url);
+            Environment.SetEnvironmentVariable("OBTEMEX_TERMS_URL", Url + "/bioauthtos.txt");
+            Devices.DeviceScreen.NoSensor = noSensor;
+            Phone = Head.SetUp(Path.Combine(Folder, "phone"));
+            if (user != null) SignIn(user, password);
+        }
+
+        public string SignIn(string user, string password)
+        {
+            Phone.Type("user name", user);
+            Phone.Type("password", password);
+            return Phone.Tap("Log In");
+        }
+
+        /// <summary>Starts the app again on the same phone (its saved files kept).</summary>
+        public string Restart()
+        {
+            Phone.Quit();
+            Phone = Head.SetUp(Path.Combine(Folder, "phone"));
+            return Phone.Screen;
+        }
+
+        public string Screen => Phone.Screen;
+
+        /// <summary>What the server holds, read as anna through its API.</summary>
+        public JsonNode Api(string path, string method = "GET", string body = null)
+        {
+            var auth = http.PostAsync(Url + "/api/auth", new StringContent("{\"userName\":\"anna\",\"password\":\"pets4all\"}", Encoding.UTF8, "application/json")).Result;
+            var request = new HttpRequestMessage(new HttpMethod(method), Url + "/api/" + path);
+            request.Headers.Add("auth-token", auth.Content.ReadAsStringAsync().Result);
+            if (body != null) request.Content = new StringContent(body, Encoding.UTF8, "application/json");
+            var response = http.SendAsync(request).Result;
+            string text = response.Content.ReadAsStringAsync().Result;
+            return response.IsSuccessStatusCode && text.Length > 0 ? JsonNode.Parse(text) : null;
+        }
+
+        static string FindRoot()
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "ObteMex.sln"))) dir = dir.Parent;
+            return dir.FullName;
+        }
+
+        public static string ServerDll() => Directory.GetFiles(Path.Combine(Root, "stubs", "Server", "bin"), "ObteMex.Server.dll", SearchOption.AllDirectories)
+            .OrderByDescending(File.GetLastWriteTimeUtc).First();
+
+        public void Dispose()
+        {
+            try { Phone.Quit(); } catch (Exception) { }
+            try { server.Kill(true); } catch (Exception) { }
+            server.Dispose();
+        }
+    }
+}
