@@ -145,9 +145,23 @@ namespace ObteMex.Phone
                 foreach (var page in added)
                 {
                     page.IsPlatformEnabled = true;
+                    HandleScrolling(page);
                     page.SendAppearing();
                 }
             }
+        }
+        readonly HashSet<ScrollView> scrollViews = new HashSet<ScrollView>();
+
+        /// <summary>Scrolls a ScrollView when the app asks, and tells it the scroll has finished.</summary>
+        void HandleScrolling(Element e)
+        {
+            if (e is ScrollView sv && scrollViews.Add(sv))
+                sv.ScrollToRequested += (sender, args) => Loop.Enqueue(() =>
+                {
+                    ((IScrollViewController)sv).SetScrolledPosition(args.ScrollX, args.ScrollY);
+                    ((IScrollViewController)sv).SendScrollFinished();
+                });
+            foreach (var child in ((IElementController)e).LogicalChildren) HandleScrolling(child);
         }
         #endregion
     }

@@ -196,10 +196,34 @@ namespace ObteMex.Phone
         static IEnumerable<string> Texts(Element e)
         {
             if (e == null || (e is VisualElement ve && !ve.IsVisible)) yield break;
-            if (e is Label l) { if (!string.IsNullOrWhiteSpace(LabelText(l))) yield return Flat(LabelText(l)).Trim(); yield break; }
+            if (e is Label l)
+            {
+                // Bold text (such as an unread row) shows between stars.
+                bool bold = l.FontAttributes.HasFlag(FontAttributes.Bold) || (l.FontFamily ?? "").Contains("Bold");
+                if (!string.IsNullOrWhiteSpace(LabelText(l))) yield return bold ? $"*{Flat(LabelText(l)).Trim()}*" : Flat(LabelText(l)).Trim();
+                yield break;
+            }
             if (e is Button b) { if (!string.IsNullOrEmpty(b.Text)) yield return Flat(b.Text); yield break; }
             foreach (var child in ((IElementController)e).LogicalChildren)
                 foreach (var t in Texts(child)) yield return t;
+        }
+
+        /// <summary>The addresses of the images from the web in a view, for rows that have no text.</summary>
+        static IEnumerable<string> Images(Element e)
+        {
+            if (e == null) yield break;
+            if (e is Image image && image.Source is UriImageSource uri) yield return $"image {uri.Uri}";
+            foreach (var child in ((IElementController)e).LogicalChildren)
+                foreach (var t in Images(child)) yield return t;
+        }
+
+        /// <summary>The names of the icons from the app's files that a row shows (such as read or unread).</summary>
+        static IEnumerable<string> Icons(Element e)
+        {
+            if (e == null || (e is VisualElement ve && !ve.IsVisible)) yield break;
+            if (e is Image image && image.Source is FileImageSource file && !string.IsNullOrEmpty(file.File)) yield return System.IO.Path.GetFileNameWithoutExtension(file.File);
+            foreach (var child in ((IElementController)e).LogicalChildren)
+                foreach (var t in Icons(child)) yield return t;
         }
 
         static bool Interactive(Element e)
@@ -322,6 +346,9 @@ namespace ObteMex.Phone
                 Cell cell = list.TemplatedItems[i];
                 nowShown.Add(cell);
                 string text = cell is TextCell tc ? $"{tc.Text}{(string.IsNullOrEmpty(tc.Detail) ? "" : " | " + tc.Detail)}" : string.Join(" | ", Texts((cell as ViewCell)?.View));
+                var icons = Icons((cell as ViewCell)?.View).ToList();
+                if (icons.Count > 0) text = $"[{string.Join(", ", icons)}] {text}";
+                if (text.Length == 0) text = string.Join(" | ", Images((cell as ViewCell)?.View));
                 Add("Row", text, text, _ => list.NotifyRowTapped(index, cell));
                 foreach (var action in cell.ContextActions)
                     Add("Action", action.Text, $"  ({action.Text})", _ => ((IMenuItemController)action).Activate());

@@ -17,6 +17,9 @@ int Q(HttpContext c, string key, int otherwise) => int.TryParse(c.Request.Query[
 string Qs(HttpContext c, string key) => c.Request.Query[key].ToString();
 string Base(HttpContext c) => $"{c.Request.Scheme}://{c.Request.Host}";
 JsonObject User(HttpContext c) => (JsonObject)c.Items["user"];
+bool Can(HttpContext c, string permission) => User(c)["permissions"].AsArray().Any(p => (string)p == permission);
+IResult Forbidden(string permission) => Results.Text($"This needs the permission {permission}.", statusCode: 403);
+string DashboardPermission(string type) => "canAccess" + char.ToUpperInvariant(type[0]) + type.Substring(1);
 
 web.Use(async (c, next) =>
 {
@@ -52,7 +55,12 @@ web.MapPost("/api/auth", async (HttpContext c) =>
 web.MapGet("/api/me", (HttpContext c) => Json(new JsonObject { ["id"] = (int)User(c)["id"], ["name"] = (string)User(c)["name"], ["permissions"] = User(c)["permissions"].DeepClone() }));
 web.MapGet("/api/account", (HttpContext c) => { lock (store) return Json(store.Account()); });
 web.MapGet("/api/home", (HttpContext c) => { lock (store) return Json(store.Hub((int)User(c)["id"])); });
-web.MapGet("/api/dashboard", (HttpContext c) => { lock (store) return Json(store.Dashboard(Qs(c, "type"))); });
+web.MapGet("/api/dashboard", (HttpContext c) =>
+{
+    string type = Qs(c, "type");
+    if (type.Length == 0 || !Can(c, DashboardPermission(type))) return Forbidden(type.Length == 0 ? "of a booking type" : DashboardPermission(type));
+    lock (store) return Json(store.Dashboard(type));
+});
 
 web.MapGet("/api/bookings/{id:int}", (int id) => { lock (store) return store.Find("bookings", id) is JsonObject b ? Json(store.Booking(b)) : Results.NotFound(); });
 web.MapPut("/api/bookings/{id:int}", async (HttpContext c, int id) =>
@@ -94,6 +102,7 @@ web.MapGet("/api/requests", (HttpContext c) => { lock (store) return Json(store.
 web.MapGet("/api/requests/{id:int}", (int id) => { lock (store) return store.Find("requests", id) is JsonObject r ? Json(store.RequestDetails(r)) : Results.NotFound(); });
 web.MapPut("/api/requests/{id:int}", async (HttpContext c, int id) =>
 {
+    if (!Can(c, "canConfirmRequests")) return Forbidden("canConfirmRequests");
     var body = await Body(c);
     lock (store) return store.UpdateRequest(id, body) ? Results.Ok() : Results.NotFound();
 });
@@ -108,6 +117,7 @@ web.MapPut("/api/messages/{id:int}", async (HttpContext c, int id) =>
 web.MapDelete("/api/messages/{id:int}", (int id) => { lock (store) return store.Remove("messages", id) ? Results.Ok() : Results.NotFound(); });
 web.MapPost("/api/messages", async (HttpContext c) =>
 {
+    if (!Can(c, "canMessageCustomer")) return Forbidden("canMessageCustomer");
     var body = await Body(c);
     lock (store) return Json(store.SendMessage(User(c), body));
 });
@@ -139,6 +149,7 @@ web.MapGet("/api/tasks", (HttpContext c) => { lock (store) return Json(store.Tas
 web.MapGet("/api/tasks/{id:int}", (int id) => { lock (store) return store.Find("tasks", id) is JsonObject t ? Json(store.Task(t, true)) : Results.NotFound(); });
 web.MapPost("/api/tasks", async (HttpContext c) =>
 {
+    if (!Can(c, "canCreateTask")) return Forbidden("canCreateTask");
     var body = await Body(c);
     lock (store) return Json(store.SaveTask(null, body));
 });
@@ -147,7 +158,11 @@ web.MapPut("/api/tasks/{id:int}", async (HttpContext c, int id) =>
     var body = await Body(c);
     lock (store) return store.SaveTask(id, body) != null ? Results.Ok() : Results.NotFound();
 });
-web.MapDelete("/api/tasks/{id:int}", (int id) => { lock (store) return store.Remove("tasks", id) ? Results.Ok() : Results.NotFound(); });
+web.MapDelete("/api/tasks/{id:int}", (HttpContext c, int id) =>
+{
+    if (!Can(c, "canCreateTask")) return Forbidden("canCreateTask");
+    lock (store) return store.Remove("tasks", id) ? Results.Ok() : Results.NotFound();
+});
 
 web.MapPost("/api/log", async (HttpContext c) =>
 {
