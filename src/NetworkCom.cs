@@ -203,7 +203,6 @@ namespace ObteMex
             }
             catch (Exception e)
             {
-                System.Console.Error.WriteLine("DEBUGX " + e);
                 App.DisplayErrorAlert("Network Data Error", "There was a problem reading the data from RenmeRen. Please try again later.");
                 App.ReturnHome();
             }
