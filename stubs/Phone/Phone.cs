@@ -106,6 +106,17 @@ namespace ObteMex.Phone
         /// <summary>Sends the app to sleep, which saves Application.Properties.</summary>
         public void Quit()
         {
+            Run(() =>
+            {
+                // The open alerts and prompts close unanswered, as when the app's window goes.
+                foreach (var prompt in openPrompts.ToList())
+                {
+                    if (prompt is AlertArguments alert) alert.SetResult(false);
+                    else if (prompt is ActionSheetArguments sheet) sheet.SetResult(null);
+                    else if (prompt is DevicePrompt device) device.Answer.TrySetResult(null);
+                }
+                openPrompts.Clear();
+            });
             Run(() => Application.Current?.SendSleep());
         }
 

@@ -56,12 +56,12 @@ namespace ObteMex.Phone
 
         int Find(string caption, string kind = null)
         {
-            if (items.Count == 0) { var _ = Screen; }
+            string screen = Screen;
             var candidates = items.Select((item, i) => (item, i)).Where(x => kind == null || x.item.Kind == kind).ToList();
             var found = candidates.Where(x => string.Equals(x.item.Caption?.Trim(), caption, StringComparison.OrdinalIgnoreCase))
                 .Concat(candidates.Where(x => x.item.Caption != null && x.item.Caption.IndexOf(caption, StringComparison.OrdinalIgnoreCase) >= 0))
                 .Select(x => x.i + 1).FirstOrDefault();
-            if (found == 0) throw new ArgumentException($"nothing on the screen reads \"{caption}\"\n{Screen}");
+            if (found == 0) throw new ArgumentException($"nothing on the screen reads \"{caption}\"\n{screen}");
             return found;
         }
 
@@ -82,7 +82,6 @@ namespace ObteMex.Phone
         /// <summary>Taps a context action (such as Delete) on the list row that reads rowText.</summary>
         public string RowAction(string rowText, string action)
         {
-            var _ = Screen;
             int row = Find(rowText, "Row");
             int at = items.FindIndex(row, i => i.Kind == "Action" && i.Caption == action);
             if (at < 0) throw new ArgumentException($"no {action} on {rowText}");

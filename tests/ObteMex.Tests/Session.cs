@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
@@ -25,7 +26,7 @@ namespace ObteMex.Tests
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "obtemex-" + Guid.NewGuid().ToString("N"));
         public string Url { get; }
         public Phone.Phone Phone { get; private set; }
-        readonly Process server;
+        Process server;
         readonly HttpClient http = new HttpClient();
 
         public Session(string user = "anna", string password = "pets4all", bool noSensor = false)
@@ -36,7 +37,18 @@ namespace ObteMex.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             Url = $"http://127.0.0.1:{port}";
-            var start = new ProcessStartInfo("dotnet", $"\"{ServerDll()}\" --urls {Url}") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            StartServer();
+            Environment.SetEnvironmentVariable("OBTEMEX_API_URL", Url);
+            Environment.SetEnvironmentVariable("OBTEMEX_TERMS_URL", Url + "/bioauthtos.txt");
+            Devices.DeviceScreen.NoSensor = noSensor;
+            FreshProcessState();
+            Phone = Head.SetUp(Path.Combine(Folder, "phone"));
+            if (user != null) SignIn(user, password);
+        }
+
+        void StartServer()
+        {
+            var start = new ProcessStartInfo("dotnet", $"\"{ServerDll()}\" --urls {Url}") { UseShellExecute = false };
             start.Environment["OBTEMEX_SERVER_DATA"] = Path.Combine(Folder, "server");
             server = Process.Start(start);
             for (int i = 0; i < 200; i++)
@@ -44,11 +56,15 @@ namespace ObteMex.Tests
                 try { if (http.GetAsync(Url + "/bioauthtos.txt").Result.IsSuccessStatusCode) break; } catch (AggregateException) { }
                 Thread.Sleep(100);
             }
-            Environment.SetEnvironmentVariable("OBTEMEX_API_URL", Url);
-            Environment.SetEnvironmentVariable("OBTEMEX_TERMS_URL", Url + "/bioauthtos.txt");
-            Devices.DeviceScreen.NoSensor = noSensor;
-            Phone = Head.SetUp(Path.Combine(Folder, "phone"));
-            if (user != null) SignIn(user, password);
+        }
+
+        /// <summary>Stops the server and starts it again on the same address, from its data file.</summary>
+        public void RestartServer()
+        {
+            server.Kill(true);
+            server.WaitForExit();
+            server.Dispose();
+            StartServer();
         }
 
         public string SignIn(string user, string password)
@@ -78,6 +94,31 @@ namespace ObteMex.Tests
             var response = http.SendAsync(request).Result;
             string text = response.Content.ReadAsStringAsync().Result;
             return response.IsSuccessStatusCode && text.Length > 0 ? JsonNode.Parse(text) : null;
+        }
+
+        /// <summary>The app's caches live in statics: each test starts them empty, as a new process would.</summary>
+        static void FreshProcessState()
+        {
+            DashboardDataController._Instance = new DashboardDataController();
+            typeof(CustomerBookingsPage).GetField("LoadedData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new CustomerBookingsData());
+            typeof(App).GetField("ShowingLoadScreen", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            RenmeRenNotes.NotifyActionCompleted();
+            MessagesPage.NeedDeleteMessage = false;
+        }
+
+        /// <summary>Runs the head's own program as a new process, with these lines typed into it.</summary>
+        public string RunHead(params string[] lines)
+        {
+            var start = new ProcessStartInfo("dotnet", $"\"{typeof(Head).Assembly.Location}\"") { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
+            start.Environment["OBTEMEX_DATA"] = Path.Combine(Folder, "head");
+            start.Environment["OBTEMEX_API_URL"] = Url;
+            start.Environment["OBTEMEX_TERMS_URL"] = Url + "/bioauthtos.txt";
+            using var head = Process.Start(start);
+            var output = head.StandardOutput.ReadToEndAsync();
+            foreach (var line in lines) head.StandardInput.WriteLine(line);
+            head.StandardInput.WriteLine("quit");
+            Assert.True(head.WaitForExit(120000), "the head did not quit");
+            return output.Result;
         }
 
         static string FindRoot()
