@@ -22,6 +22,11 @@ namespace ObteMex.Headless
                 {
                     Console.WriteLine(e.Message.Split('\n')[0]);
                 }
+                catch (InvalidOperationException e)
+                {
+                    Console.WriteLine($"[{e.Message}]");
+                    Console.WriteLine(phone.Screen);
+                }
             }
             phone.Quit();
         }

@@ -144,7 +144,7 @@ namespace ObteMex
 				// customer or location text.
 				if( ( String.IsNullOrEmpty( FilterParam ) )
 					|| ( bData.CustomerText.ToLower().Contains( FilterParam.ToLower() ) )
-					|| ( bData.LocationText.ToLower().Contains( FilterParam.ToLower() ) ) )
+					|| ( ( bData.LocationText ?? "" ).ToLower().Contains( FilterParam.ToLower() ) ) )
 				{
 					DataList.Add( bData );
 				}

@@ -19,7 +19,10 @@ namespace ObteMex.Phone
         public Func<bool> WaitingForPerson = () => false;
         /// <summary>Runs after each piece of work, on the loop (the platform's lifecycle pass).</summary>
         public Action AfterWork = () => { };
-        public Exception LastError { get; private set; }
+        Exception lastError;
+
+        /// <summary>The exception that the app left unhandled on the main thread since the last call, if any.</summary>
+        public Exception TakeError() => Interlocked.Exchange(ref lastError, null);
 
         public void Start()
         {
@@ -118,7 +121,7 @@ namespace ObteMex.Phone
                 }
                 catch (Exception e)
                 {
-                    LastError = e;
+                    lastError = e;
                     Console.Error.WriteLine($"[phone] unhandled exception on the main thread: {e}");
                 }
             }

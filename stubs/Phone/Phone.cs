@@ -75,6 +75,8 @@ namespace ObteMex.Phone
         {
             Loop.Send(_ => action(), null);
             Loop.WaitIdle(Timeout);
+            var error = Loop.TakeError();
+            if (error != null) throw new InvalidOperationException($"the app stopped: {error.Message}", error);
         }
 
         public T Get<T>(Func<T> read)

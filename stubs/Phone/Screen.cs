@@ -225,6 +225,14 @@ namespace ObteMex.Phone
                 foreach (var t in Icons(child)) yield return t;
         }
 
+        /// <summary>True when the view or one inside it has a red background (such as a late row).</summary>
+        static bool Red(Element e)
+        {
+            if (e == null || (e is VisualElement ve && !ve.IsVisible)) return false;
+            if (e is VisualElement v && v.BackgroundColor.R > 0.99 && v.BackgroundColor.G < 0.01 && v.BackgroundColor.B < 0.01 && v.BackgroundColor.A > 0) return true;
+            return ((IElementController)e).LogicalChildren.Any(Red);
+        }
+
         static bool Interactive(Element e)
         {
             if (e == null || (e is VisualElement ve && !ve.IsVisible)) return false;
@@ -300,7 +308,7 @@ namespace ObteMex.Phone
             }
             if (tap != null && e is View view)
             {
-                string text = string.Join(" | ", Texts(view));
+                string text = (Red(view) ? "(red) " : "") + string.Join(" | ", Texts(view));
                 Add("Tap", text, $"{text} (tap)", _ => tap.SendTapped(view));
                 // Switches and buttons inside a tappable view are shown (and used) on their own too.
                 if (!((IElementController)e).LogicalChildren.Any(Interactive)) return;
@@ -345,6 +353,7 @@ namespace ObteMex.Phone
                 Cell cell = list.TemplatedItems[i];
                 nowShown.Add(cell);
                 string text = cell is TextCell tc ? $"{tc.Text}{(string.IsNullOrEmpty(tc.Detail) ? "" : " | " + tc.Detail)}" : string.Join(" | ", Texts((cell as ViewCell)?.View));
+                if (Red((cell as ViewCell)?.View)) text = "(red) " + text;
                 var icons = Icons((cell as ViewCell)?.View).ToList();
                 if (icons.Count > 0) text = $"[{string.Join(", ", icons)}] {text}";
                 if (text.Length == 0) text = string.Join(" | ", Images((cell as ViewCell)?.View));

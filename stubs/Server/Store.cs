@@ -281,10 +281,13 @@ public class Store
         void Book(JsonObject g, int petId)
         {
             int id = NextId("bookings");
+            // A boarding guest gets the first kennel that no current guest is in.
+            var taken = All("bookings").Where(b => Date(b, "checkedInTime") != null && Date(b, "checkedOutTime") == null).Select(b => (string)b["kennel"]).ToHashSet();
+            string kennel = (string)g["type"] == "boarding" ? Enumerable.Range(1, 99).Select(n => $"K{n}").First(k => !taken.Contains(k)) : null;
             List("bookings").Add(new JsonObject
             {
                 ["id"] = id, ["orderId"] = Copy(g["orderId"]), ["type"] = Copy(g["type"]), ["customerId"] = Copy(g["customerId"]),
-                ["petId"] = petId, ["service"] = Copy(g["service"]), ["start"] = Copy(g["start"]), ["end"] = Copy(g["end"]),
+                ["petId"] = petId, ["kennel"] = kennel, ["service"] = Copy(g["service"]), ["start"] = Copy(g["start"]), ["end"] = Copy(g["end"]),
                 ["checkedInTime"] = Now, ["checkedOutTime"] = null,
             });
             created.Add(id);
