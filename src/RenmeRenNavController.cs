@@ -74,8 +74,9 @@ namespace ObteMex
 
         /// <summary>
         /// Each button type holds only one callback, so registering on a new page replaces the
-        /// callback of any earlier page for that type. The ToolbarItem instance is shared, so the
-        /// same object can be in several pages' toolbars.
+        /// callback of any earlier page for that type, and the page takes its callback back each
+        /// time it appears again. The ToolbarItem instance is shared, so the same object can be in
+        /// several pages' toolbars.
         /// </summary>
         public static void PushToolbarButton(Xamarin.Forms.Page page, ToolBarButtons type, ToolBarButtonDelegate callback)
         {
@@ -87,6 +88,7 @@ namespace ObteMex
             {
                 toolBarCallbacks.Add(type, callback);
             }
+            page.Appearing += (sender, e) => toolBarCallbacks[type] = callback;
 
             page.ToolbarItems.Add(toolBarButtons[type].toolBarItem);
         }

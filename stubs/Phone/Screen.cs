@@ -59,7 +59,8 @@ namespace ObteMex.Phone
             string screen = Screen;
             var candidates = items.Select((item, i) => (item, i)).Where(x => kind == null || x.item.Kind == kind).ToList();
             var found = candidates.Where(x => string.Equals(x.item.Caption?.Trim(), caption, StringComparison.OrdinalIgnoreCase))
-                .Concat(candidates.Where(x => x.item.Caption != null && x.item.Caption.IndexOf(caption, StringComparison.OrdinalIgnoreCase) >= 0))
+                .Concat(candidates.Where(x => caption.Length > 0 && x.item.Caption != null && x.item.Caption.IndexOf(caption, StringComparison.OrdinalIgnoreCase) >= 0))
+                .Concat(candidates.Where(x => x.item.Kind == caption))
                 .Select(x => x.i + 1).FirstOrDefault();
             if (found == 0) throw new ArgumentException($"nothing on the screen reads \"{caption}\"\n{screen}");
             return found;
@@ -192,19 +193,19 @@ namespace ObteMex.Phone
 
         static string LabelText(Label label) => label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
 
-        static IEnumerable<string> Texts(Element e)
+        static IEnumerable<string> Texts(Element e, bool markBold = false)
         {
             if (e == null || (e is VisualElement ve && !ve.IsVisible)) yield break;
             if (e is Label l)
             {
-                // Bold text (such as an unread row) shows between stars.
-                bool bold = l.FontAttributes.HasFlag(FontAttributes.Bold) || (l.FontFamily ?? "").Contains("Bold");
+                // In list rows, bold text (such as an unread row) shows between stars.
+                bool bold = markBold && (l.FontAttributes.HasFlag(FontAttributes.Bold) || (l.FontFamily ?? "").Contains("Bold"));
                 if (!string.IsNullOrWhiteSpace(LabelText(l))) yield return bold ? $"*{Flat(LabelText(l)).Trim()}*" : Flat(LabelText(l)).Trim();
                 yield break;
             }
             if (e is Button b) { if (!string.IsNullOrEmpty(b.Text)) yield return Flat(b.Text); yield break; }
             foreach (var child in ((IElementController)e).LogicalChildren)
-                foreach (var t in Texts(child)) yield return t;
+                foreach (var t in Texts(child, markBold)) yield return t;
         }
 
         /// <summary>The addresses of the images from the web in a view, for rows that have no text.</summary>
@@ -250,11 +251,11 @@ namespace ObteMex.Phone
                 case ListView list: RenderList(list); return;
                 case TableView table: RenderTable(table); return;
                 case Entry entry:
-                    Add("Entry", entry.Placeholder, $"Entry [{entry.Placeholder}]: {(entry.IsPassword ? new string('*', (entry.Text ?? "").Length) : entry.Text)}",
+                    Add("Entry", string.IsNullOrEmpty(entry.Placeholder) ? LabelBefore(entry) : entry.Placeholder, $"Entry [{entry.Placeholder}]: {(entry.IsPassword ? new string('*', (entry.Text ?? "").Length) : entry.Text)}",
                         arg => { entry.Text = arg ?? ""; entry.SendCompleted(); });
                     return;
                 case Editor editor:
-                    Add("Editor", editor.Placeholder, $"Editor [{editor.Placeholder}]: {Flat(editor.Text)}", arg => editor.Text = (arg ?? "").Replace("\\n", "\n"));
+                    Add("Editor", string.IsNullOrEmpty(editor.Placeholder) ? LabelBefore(editor) : editor.Placeholder, $"Editor [{editor.Placeholder}]: {Flat(editor.Text)}", arg => editor.Text = (arg ?? "").Replace("\\n", "\n"));
                     return;
                 case SearchBar search:
                     Add("Search", search.Placeholder, $"Search [{search.Placeholder}]: {search.Text}", arg => { search.Text = arg ?? ""; search.OnSearchButtonPressed(); });
@@ -274,7 +275,7 @@ namespace ObteMex.Phone
                     return;
                 case Picker picker:
                     var choices = picker.Items.ToList();
-                    Add("Picker", picker.Title, $"Picker [{picker.Title}]: {picker.SelectedItem ?? (picker.SelectedIndex >= 0 && picker.SelectedIndex < choices.Count ? choices[picker.SelectedIndex] : "")} (choices: {string.Join(" | ", choices)})",
+                    Add("Picker", string.IsNullOrEmpty(picker.Title) ? LabelBefore(picker) : picker.Title, $"Picker [{picker.Title}]: {picker.SelectedItem ?? (picker.SelectedIndex >= 0 && picker.SelectedIndex < choices.Count ? choices[picker.SelectedIndex] : "")} (choices: {string.Join(" | ", choices)})",
                         arg => picker.SelectedIndex = int.TryParse(arg, out int n) && n >= 1 && n <= choices.Count ? n - 1 : choices.FindIndex(c => string.Equals(c, arg, StringComparison.OrdinalIgnoreCase)));
                     return;
                 case DatePicker date:
@@ -316,6 +317,14 @@ namespace ObteMex.Phone
             foreach (var child in ((IElementController)e).LogicalChildren.ToList()) Walk(child);
         }
 
+        /// <summary>The text of the label just before a field in its layout, which names the field.</summary>
+        static string LabelBefore(View field)
+        {
+            if (field.Parent is Layout<View> layout && layout.Children.TakeWhile(c => c != field).LastOrDefault() is Label label)
+                return LabelText(label)?.Trim();
+            return null;
+        }
+
         static string SwitchCaption(Switch sw)
         {
             if (sw.Parent is Layout<View> layout)
@@ -352,7 +361,7 @@ namespace ObteMex.Phone
                 int index = i;
                 Cell cell = list.TemplatedItems[i];
                 nowShown.Add(cell);
-                string text = cell is TextCell tc ? $"{tc.Text}{(string.IsNullOrEmpty(tc.Detail) ? "" : " | " + tc.Detail)}" : string.Join(" | ", Texts((cell as ViewCell)?.View));
+                string text = cell is TextCell tc ? $"{tc.Text}{(string.IsNullOrEmpty(tc.Detail) ? "" : " | " + tc.Detail)}" : string.Join(" | ", Texts((cell as ViewCell)?.View, true));
                 if (Red((cell as ViewCell)?.View)) text = "(red) " + text;
                 var icons = Icons((cell as ViewCell)?.View).ToList();
                 if (icons.Count > 0) text = $"[{string.Join(", ", icons)}] {text}";
