@@ -251,11 +251,13 @@ namespace ObteMex.Phone
                 case ListView list: RenderList(list); return;
                 case TableView table: RenderTable(table); return;
                 case Entry entry:
-                    Add("Entry", string.IsNullOrEmpty(entry.Placeholder) ? LabelBefore(entry) : entry.Placeholder, $"Entry [{entry.Placeholder}]: {(entry.IsPassword ? new string('*', (entry.Text ?? "").Length) : entry.Text)}",
+                    string entryCaption = string.IsNullOrEmpty(entry.Placeholder) ? LabelBefore(entry) : entry.Placeholder;
+                    Add("Entry", entryCaption, $"Entry [{entryCaption}]: {(entry.IsPassword ? new string('*', (entry.Text ?? "").Length) : entry.Text)}",
                         arg => { entry.Text = arg ?? ""; entry.SendCompleted(); });
                     return;
                 case Editor editor:
-                    Add("Editor", string.IsNullOrEmpty(editor.Placeholder) ? LabelBefore(editor) : editor.Placeholder, $"Editor [{editor.Placeholder}]: {Flat(editor.Text)}", arg => editor.Text = (arg ?? "").Replace("\\n", "\n"));
+                    string editorCaption = string.IsNullOrEmpty(editor.Placeholder) ? LabelBefore(editor) : editor.Placeholder;
+                    Add("Editor", editorCaption, $"Editor [{editorCaption}]: {Flat(editor.Text)}", arg => editor.Text = (arg ?? "").Replace("\\n", "\n"));
                     return;
                 case SearchBar search:
                     Add("Search", search.Placeholder, $"Search [{search.Placeholder}]: {search.Text}", arg => { search.Text = arg ?? ""; search.OnSearchButtonPressed(); });
@@ -275,7 +277,8 @@ namespace ObteMex.Phone
                     return;
                 case Picker picker:
                     var choices = picker.Items.ToList();
-                    Add("Picker", string.IsNullOrEmpty(picker.Title) ? LabelBefore(picker) : picker.Title, $"Picker [{picker.Title}]: {picker.SelectedItem ?? (picker.SelectedIndex >= 0 && picker.SelectedIndex < choices.Count ? choices[picker.SelectedIndex] : "")} (choices: {string.Join(" | ", choices)})",
+                    string pickerCaption = string.IsNullOrEmpty(picker.Title) ? LabelBefore(picker) : picker.Title;
+                    Add("Picker", pickerCaption, $"Picker [{pickerCaption}]: {picker.SelectedItem ?? (picker.SelectedIndex >= 0 && picker.SelectedIndex < choices.Count ? choices[picker.SelectedIndex] : "")} (choices: {string.Join(" | ", choices)})",
                         arg => picker.SelectedIndex = int.TryParse(arg, out int n) && n >= 1 && n <= choices.Count ? n - 1 : choices.FindIndex(c => string.Equals(c, arg, StringComparison.OrdinalIgnoreCase)));
                     return;
                 case DatePicker date:

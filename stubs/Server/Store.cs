@@ -421,6 +421,8 @@ public class Store
             })),
             ["hasHighPriorityNote"] = HighNote("orderId", id),
             ["notes"] = Array(NotesWhere("orderId", id)),
+            ["assignments"] = Copy(r["assignments"]) ?? new JsonArray(),
+            ["emailCustomer"] = Copy(r["emailCustomer"]),
         };
     }
 
