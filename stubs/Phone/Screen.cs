@@ -249,6 +249,11 @@ namespace ObteMex.Phone
             switch (e)
             {
                 case ListView list: RenderList(list); return;
+                case RefreshView refresh:
+                    if (refresh.IsEnabled)
+                        Add("List", "pull to refresh", "(pull to refresh)", _ => refresh.IsRefreshing = true);
+                    Walk(refresh.Content);
+                    return;
                 case TableView table: RenderTable(table); return;
                 case Entry entry:
                     string entryCaption = string.IsNullOrEmpty(entry.Placeholder) ? LabelBefore(entry) : entry.Placeholder;

@@ -18,6 +18,11 @@ namespace ObteMex.Tests
             Assert.Contains("Bella - Boarding / Bruno Silva", checkIn);
             Assert.DoesNotContain("Charlie", checkIn);
 
+            s.Api("bookings/202", "PUT", $"{{\"checkedInTime\":\"{DateTime.Now:s}\",\"kennel\":\"K2\"}}");
+            Assert.DoesNotContain("Milo", s.Phone.List());
+            s.Api("bookings/202", "PUT", "{\"kennel\":\"K2\"}");
+            Assert.Contains("Milo", s.Phone.List());
+
             string filtered = s.Phone.Type("Search...", "grace");
             Assert.Contains("Milo / Grace Lee", filtered);
             Assert.DoesNotContain("Rocky", filtered);
