@@ -55,13 +55,17 @@ namespace ObteMex.Phone
                 Device.SetIdiom(TargetIdiom.Phone);
                 DependencyService.RegisterSingleton<ISystemResourcesProvider>(new SystemResources());
                 DependencyService.RegisterSingleton<IDeserializer>(new PropertiesFile());
-                MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) => openPrompts.Add(args));
-                MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, args) => openPrompts.Add(args));
+                // MessagingCenter holds its callbacks' targets weakly: they are this phone's own methods.
+                MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, OnAlert);
+                MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, OnActionSheet);
             });
             DeviceScreen.Choose = (title, choices) => Ask(title, choices);
             DeviceScreen.AskText = title => Ask(title, null);
             DeviceScreen.Show = text => { lock (deviceLines) deviceLines.Add(text); };
         }
+
+        void OnAlert(Page page, AlertArguments args) => openPrompts.Add(args);
+        void OnActionSheet(Page page, ActionSheetArguments args) => openPrompts.Add(args);
 
         Task<string> Ask(string title, string[] choices)
         {

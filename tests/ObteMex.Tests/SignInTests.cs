@@ -128,7 +128,7 @@ namespace ObteMex.Tests
             s.Phone.Tap("Messages");
             s.Api("messages/703", "DELETE");
             string screen = s.Phone.Tap("Pick-up");
-            Assert.Contains("ALERT Network Error: GetData Fail - StatusCode : NotFound", screen);
+            Assert.True(screen.Contains("ALERT Network Error: GetData Fail - StatusCode : NotFound"), "SCREEN\n" + screen);
             Assert.Contains("HubPage", s.Phone.Tap("Ok"));
         }
 
