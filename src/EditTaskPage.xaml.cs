@@ -155,6 +155,8 @@ namespace ObteMex
 
         public void PopAsync()
         {
+            // Leaving without saving drops the caller's callback, so a later save does not call it.
+            EditComplete = null;
             // The page hides the navigation bar for itself; it is turned back on before popping.
             NavigationPage.SetHasNavigationBar(this, true);
             Navigation.PopAsync();

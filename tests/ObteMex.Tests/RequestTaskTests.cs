@@ -207,6 +207,14 @@ namespace ObteMex.Tests
             s.Phone.Tap("Edit", "Toolbar");
             s.Phone.Type("Assign to:", "unassigned");
             Assert.Contains("ALERT Unsaved Changes", s.Phone.Back());
+            Assert.Contains("TaskDetailsPage", s.Phone.Tap("Yes"));
+
+            s.Phone.Tap("Home");
+            s.Phone.Tap("Tasks");
+            s.Phone.Tap("New Task");
+            s.Phone.Type("Title:", "Sweep the yard");
+            s.Phone.Type("Details:", "Before noon");
+            Assert.Contains("TasksHub", s.Phone.Tap("Save"));
         }
     }
 }

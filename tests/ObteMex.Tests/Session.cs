@@ -104,6 +104,7 @@ namespace ObteMex.Tests
             typeof(App).GetField("ShowingLoadScreen", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             RenmeRenNotes.NotifyActionCompleted();
             MessagesPage.NeedDeleteMessage = false;
+            EditTaskPage.EditComplete = null;
         }
 
         /// <summary>Runs the head's own program as a new process, with these lines typed into it.</summary>
@@ -134,8 +135,9 @@ namespace ObteMex.Tests
         public void Dispose()
         {
             try { Phone.Quit(); } catch (Exception) { }
-            try { server.Kill(true); } catch (Exception) { }
+            try { server.Kill(true); server.WaitForExit(); } catch (Exception) { }
             server.Dispose();
+            try { Directory.Delete(Folder, true); } catch (IOException) { }
         }
     }
 }

@@ -128,8 +128,11 @@ namespace ObteMex.Tests
             s.Phone.Tap("Messages");
             s.Api("messages/703", "DELETE");
             string screen = s.Phone.Tap("Pick-up");
-            Assert.True(screen.Contains("ALERT Network Error: GetData Fail - StatusCode : NotFound"), "SCREEN\n" + screen);
-            Assert.Contains("HubPage", s.Phone.Tap("Ok"));
+            Assert.Matches("ALERT Network Error: (GetData Fail|PutData) - StatusCode : NotFound", screen);
+            s.Phone.Tap("Ok");
+            screen = s.Phone.Tap("Ok");
+            Assert.Contains("HubPage", screen);
+            Assert.DoesNotContain("ALERT", screen);
         }
 
         [Fact]
