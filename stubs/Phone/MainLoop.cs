@@ -2,6 +2,7 @@
 // work, timers and the animation ticker run, and which tells when the app is idle.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 
 namespace ObteMex.Phone
@@ -125,16 +126,6 @@ namespace ObteMex.Phone
                     Console.Error.WriteLine($"[phone] unhandled exception on the main thread: {e}");
                 }
             }
-        }
-    }
-
-    static class TimerListExtensions
-    {
-        public static DateTime Min(this List<(DateTime due, Action action)> timers, Func<(DateTime due, Action action), DateTime> key)
-        {
-            DateTime min = DateTime.MaxValue;
-            foreach (var t in timers) if (key(t) < min) min = key(t);
-            return min;
         }
     }
 }

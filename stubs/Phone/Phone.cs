@@ -3,9 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using ObteMex.Devices;
 using Xamarin.Forms;
@@ -22,7 +19,6 @@ namespace ObteMex.Phone
         readonly List<object> openPrompts = new List<object>();
         readonly List<string> deviceLines = new List<string>();
         readonly Dictionary<ListView, int> listOffsets = new Dictionary<ListView, int>();
-        readonly HashSet<Cell> appearedCells = new HashSet<Cell>();
         List<Page> shownPages = new List<Page>();
         List<Item> items = new List<Item>();
         Page overlay;
@@ -77,6 +73,8 @@ namespace ObteMex.Phone
         /// <summary>Runs the action on the main thread and waits until the app is idle again.</summary>
         public void Run(Action action)
         {
+            // What the devices printed belongs to the screen of the last action.
+            lock (deviceLines) deviceLines.Clear();
             Loop.Send(_ => action(), null);
             Loop.WaitIdle(Timeout);
             var error = Loop.TakeError();

@@ -83,7 +83,8 @@ namespace ObteMex.Phone
     class LoopTicker : Ticker
     {
         readonly MainLoop loop;
-        bool running;
+        // Each enabling starts its own chain of ticks; a later disabling or enabling ends it.
+        int generation;
 
         public LoopTicker(MainLoop loop)
         {
@@ -92,18 +93,17 @@ namespace ObteMex.Phone
 
         protected override void EnableTimer()
         {
-            if (running) return;
-            running = true;
+            int mine = ++generation;
             void Tick()
             {
-                if (!running) return;
+                if (mine != generation) return;
                 SendSignals();
                 loop.AddTimer(TimeSpan.FromMilliseconds(16), Tick);
             }
             loop.AddTimer(TimeSpan.FromMilliseconds(16), Tick);
         }
 
-        protected override void DisableTimer() => running = false;
+        protected override void DisableTimer() => generation++;
     }
 
     /// <summary>The app's own file store (the image cache) in a folder of the data folder.</summary>

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -37,11 +36,9 @@ namespace ObteMex.Phone
         {
             line = (line ?? "").Trim();
             if (line.Length == 0) return Screen;
-            lock (deviceLines) deviceLines.Clear();
+            if (line.Equals("back", StringComparison.OrdinalIgnoreCase)) return Back();
             var match = Regex.Match(line, @"^(\d+)(?:\s+(.*))?$");
-            if (line.Equals("back", StringComparison.OrdinalIgnoreCase))
-                Run(PressBack);
-            else if (match.Success)
+            if (match.Success)
                 Do(int.Parse(match.Groups[1].Value), match.Groups[2].Success ? match.Groups[2].Value : null);
             else
                 Tap(line);
@@ -102,7 +99,6 @@ namespace ObteMex.Phone
         /// <summary>Presses the phone's back button.</summary>
         public string Back()
         {
-            lock (deviceLines) deviceLines.Clear();
             Run(PressBack);
             return Screen;
         }
@@ -269,7 +265,7 @@ namespace ObteMex.Phone
                     return;
                 case Button button:
                     if (button.IsEnabled)
-                        Add("Button", button.Text, $"Button: {Flat(button.Text)}", _ => { button.SendPressed(); button.SendClicked(); button.SendReleased(); });
+                        Add("Button", button.Text, $"Button: {Flat(button.Text)}", _ => Press(button));
                     else
                         lines.AppendLine($"{indent}Button (disabled): {Flat(button.Text)}");
                     return;
@@ -312,7 +308,7 @@ namespace ObteMex.Phone
             {
                 // A button drawn under its labels (such as a hub button): one button, read by its labels.
                 string text = string.Join(" | ", Texts(overlaid));
-                Add("Button", text, $"Button: {text}", _ => { plain.SendPressed(); plain.SendClicked(); plain.SendReleased(); });
+                Add("Button", text, $"Button: {text}", _ => Press(plain));
                 return;
             }
             if (tap != null && e is View view)
@@ -323,6 +319,13 @@ namespace ObteMex.Phone
                 if (!((IElementController)e).LogicalChildren.Any(Interactive)) return;
             }
             foreach (var child in ((IElementController)e).LogicalChildren.ToList()) Walk(child);
+        }
+
+        static void Press(Button button)
+        {
+            button.SendPressed();
+            button.SendClicked();
+            button.SendReleased();
         }
 
         /// <summary>The text of the label just before a field in its layout, which names the field.</summary>

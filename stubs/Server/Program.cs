@@ -1,9 +1,7 @@
 // Stands in for the app's API server: the endpoints under /api that NetworkCom calls, and the
 // biometric terms text, over an in-memory store seeded from data.json with its dates moved so
 // that the bookings fall around today. Start it with --urls http://127.0.0.1:PORT.
-using System.Security.Cryptography;
 using System.Text.Json.Nodes;
-using System.Text.RegularExpressions;
 
 var builder = WebApplication.CreateBuilder(args);
 builder.Logging.ClearProviders();
