@@ -8,6 +8,22 @@ namespace ObteMex.Tests
     /// <summary>Jobs 8, 9, 10, 11 and 14: customers, pets, galleries and notes.</summary>
     public class CustomerTests
     {
+        /// <summary>Opens Alice Morgan's profile from the hub, as a person searches for her.</summary>
+        static string OpenAliceMorgan(Session s)
+        {
+            s.Phone.Tap("Customers");
+            s.Phone.Type("Search...", "morgan");
+            return s.Phone.Tap("Alice Morgan");
+        }
+
+        /// <summary>Writes a new note from the page's New Note and saves it; the screen after.</summary>
+        static string AddNote(Session s, string text)
+        {
+            s.Phone.Tap("New Note");
+            s.Phone.Type("Editor", text);
+            return s.Phone.Tap("Save");
+        }
+
         [Fact]
         public void CustomersSearchPageOnTheLastRowAndOpenAProfile()
         {
@@ -25,9 +41,7 @@ namespace ObteMex.Tests
         public void TheCustomerProfileCallsMailsMapsAndOpensItsParts()
         {
             using var s = new Session();
-            s.Phone.Tap("Customers");
-            s.Phone.Type("Search...", "morgan");
-            string profile = s.Phone.Tap("Alice Morgan");
+            string profile = OpenAliceMorgan(s);
             Assert.Contains("12 Elm Street / Springfield, 62701, IL / USA", profile);
             Assert.Contains("Rex (tap)", profile);
             Assert.Contains("VIP customer", profile);
@@ -84,9 +98,7 @@ namespace ObteMex.Tests
         public void ThePetProfileShowsItsPartsAndImportsPhotos()
         {
             using var s = new Session();
-            s.Phone.Tap("Customers");
-            s.Phone.Type("Search...", "morgan");
-            s.Phone.Tap("Alice Morgan");
+            OpenAliceMorgan(s);
             string pet = s.Phone.Tap("Rex");
             Assert.Contains("PetProfilePage", pet);
             Assert.Contains("Breed: Labrador", pet);
@@ -112,9 +124,7 @@ namespace ObteMex.Tests
             using var s = new Session();
             string photo = Path.Combine(s.Folder, "rex.jpg");
             File.WriteAllBytes(photo, Enumerable.Range(0, 500).Select(i => (byte)i).ToArray());
-            s.Phone.Tap("Customers");
-            s.Phone.Type("Search...", "morgan");
-            s.Phone.Tap("Alice Morgan");
+            OpenAliceMorgan(s);
             s.Phone.Tap("View Galleries");
             s.Phone.Tap("New Gallery");
             Assert.Contains("ALERT Missing Name", s.Phone.Tap("Create Gallery"));
@@ -139,9 +149,7 @@ namespace ObteMex.Tests
         public void NotesAreAddedEditedAndDeletedOnTheCustomerPage()
         {
             using var s = new Session();
-            s.Phone.Tap("Customers");
-            s.Phone.Type("Search...", "morgan");
-            s.Phone.Tap("Alice Morgan");
+            OpenAliceMorgan(s);
             s.Phone.Tap("New Note");
             Assert.Contains("ALERT Blank Note", s.Phone.Tap("Save"));
             s.Phone.Tap("Ok");
@@ -173,30 +181,22 @@ namespace ObteMex.Tests
         public void NotesAreAddedOnThePetBookingAndRequestPages()
         {
             using var s = new Session();
-            s.Phone.Tap("Customers");
-            s.Phone.Type("Search...", "morgan");
-            s.Phone.Tap("Alice Morgan");
+            OpenAliceMorgan(s);
             s.Phone.Tap("Rex");
-            s.Phone.Tap("New Note");
-            s.Phone.Type("Editor", "Pet note");
-            Assert.Contains("Pet note", s.Phone.Tap("Save"));
+            Assert.Contains("Pet note", AddNote(s, "Pet note"));
             Assert.Equal(101, (int)s.Api("notes/1005")["petId"]);
 
             s.Phone.Tap("Home");
             s.Phone.Tap("Boarding");
             s.Phone.Tap("Rocky / Farid Khan");
-            s.Phone.Tap("New Note");
-            s.Phone.Type("Editor", "Booking note");
-            Assert.Contains("Booking note", s.Phone.Tap("Save"));
+            Assert.Contains("Booking note", AddNote(s, "Booking note"));
             Assert.Equal(201, (int)s.Api("notes/1006")["bookingId"]);
 
             s.Phone.Tap("Home");
             s.Phone.Tap("Requests");
             s.Phone.Tap("Pending");
             s.Phone.Tap("Boarding for Bruno Silva");
-            s.Phone.Tap("New Note");
-            s.Phone.Type("Editor", "Request note");
-            Assert.Contains("Request note", s.Phone.Tap("Save"));
+            Assert.Contains("Request note", AddNote(s, "Request note"));
             Assert.Equal(601, (int)s.Api("notes/1007")["orderId"]);
         }
 
