@@ -46,8 +46,11 @@ namespace ObteMex.Tests
             if (user != null) SignIn(user, password);
         }
 
+        string token;
+
         void StartServer()
         {
+            token = null;
             var start = new ProcessStartInfo("dotnet", $"\"{ServerDll()}\" --urls {Url}") { UseShellExecute = false };
             start.Environment["OBTEMEX_SERVER_DATA"] = Path.Combine(Folder, "server");
             server = Process.Start(start);
@@ -87,9 +90,11 @@ namespace ObteMex.Tests
         /// <summary>What the server holds, read as anna through its API.</summary>
         public JsonNode Api(string path, string method = "GET", string body = null)
         {
-            var auth = http.PostAsync(Url + "/api/auth", new StringContent("{\"userName\":\"anna\",\"password\":\"pets4all\"}", Encoding.UTF8, "application/json")).Result;
+            // Signed in once, and again after a server restart, whose tokens a test may have removed.
+            token ??= http.PostAsync(Url + "/api/auth", new StringContent("{\"userName\":\"anna\",\"password\":\"pets4all\"}", Encoding.UTF8, "application/json")).Result
+                .Content.ReadAsStringAsync().Result;
             var request = new HttpRequestMessage(new HttpMethod(method), Url + "/api/" + path);
-            request.Headers.Add("auth-token", auth.Content.ReadAsStringAsync().Result);
+            request.Headers.Add("auth-token", token);
             if (body != null) request.Content = new StringContent(body, Encoding.UTF8, "application/json");
             var response = http.SendAsync(request).Result;
             string text = response.Content.ReadAsStringAsync().Result;
