@@ -79,7 +79,7 @@ namespace ObteMex
             RenmeRenNavController.PushPage(DashboardPage.Init(
                 new CheckInPage(type, "You don't have any check ins"), "Check In",
                 new GuestsPage(type, "You don't have any guests"), "Guests",
-                new CheckOutPage(type, "You don't have any check outs"), "Check Out"));
+                new CheckOutPage(type, "You don't have any check outs"), "Check Out", true));
         }
     }
 }

@@ -42,6 +42,11 @@ namespace ObteMex.Tests
             string refreshed = s.Phone.List();
             Assert.Contains("Charlie / Daniel Park | Departed", refreshed);
             Assert.DoesNotContain("Expected Depature", refreshed);
+
+            s.Phone.Tap("Home");
+            s.Api("bookings/201", "PUT", $"{{\"checkedInTime\":\"{DateTime.Now:s}\",\"kennel\":\"K1\"}}");
+            Assert.DoesNotContain("Rocky", s.Phone.Tap("Boarding"));
+            Assert.Contains("Rocky / Farid Khan | K1", s.Phone.Tap("Guests"));
         }
 
         [Fact]
