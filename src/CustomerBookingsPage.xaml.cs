@@ -57,7 +57,7 @@ namespace ObteMex
 		void InitLoad()
 		{
             ShowLoading(true);
-            LoadedData.InitLoadData(_cusId, InitLoadComplete, false);
+            LoadedData.InitLoadData(_cusId, InitLoadComplete, true);
 		}
 
         public delegate void CustomerBookingsDataLoadedDelegate();

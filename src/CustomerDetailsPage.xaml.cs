@@ -173,7 +173,7 @@ namespace ObteMex
 
         public void OnCall (object sender, EventArgs e)
         {
-            App.MakeCall(Data.phone);
+            App.MakeCall((sender as TextCell).Detail);
         }
 
         public void OnEmail(object sender, EventArgs e)

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using Xamarin.Forms;
@@ -46,19 +47,21 @@ namespace ObteMex.Tests
             Assert.Contains("Rex (tap)", profile);
             Assert.Contains("VIP customer", profile);
             Assert.Contains("How did you hear about us?", profile);
-            Assert.Contains("[dialer] calling 555-0101", s.Phone.Tap("mobile | 555-0101"));
+            Assert.Contains("[dialer] calling 556-0101", s.Phone.Tap("home | 556-0101"));
             Assert.Contains("[mail] new mail to alice.morgan@example.com", s.Phone.Tap("email | alice.morgan@example.com"));
             Assert.Contains("ALERT Open Maps", s.Phone.Tap("12 Elm Street"));
             Assert.Contains("[launcher] opening geo:0,0?q=12 Elm Street Springfield 62701 IL USA", s.Phone.Tap("Yes"));
 
-            string bookings = s.Phone.Tap("View Bookings");
-            Assert.Contains("Mittens - Nail Trim / Alice Morgan", bookings);
-            Assert.Contains("Dec", s.Phone.Tap("Upcoming"));
+            // Booking 209 started 36 days ago and 210 starts in 7 days, both at 9 am, whatever the hour.
+            string past = new BookingData { start = DateTime.Today.AddDays(-36).AddHours(9) }.displayString_start;
+            Assert.Contains("Rex / Alice Morgan | 1 | Expected Arrival / " + past, s.Phone.Tap("View Bookings"));
+            Assert.Contains(new BookingData { start = DateTime.Today.AddDays(7).AddHours(9) }.displayString_start, s.Phone.Tap("Upcoming"));
             s.Phone.Tap("Pending");
             Assert.Contains("Booking Number: B-605", s.Phone.Tap("Mittens / Alice Morgan"));
-            s.Phone.Back();
+            s.Api("requests/605", "PUT", "{\"status\":\"booked\"}");
+            Assert.Contains("No Pending Bookings", s.Phone.Back());
             s.Phone.Tap("Recent");
-            Assert.Contains("BookingDetails", s.Phone.Tap("Mittens - Nail Trim"));
+            Assert.Contains("BookingDetails", s.Phone.Tap(past));
             s.Phone.Back();
             s.Phone.Back();
             Assert.Contains("Summer Stay", s.Phone.Tap("View Galleries"));
