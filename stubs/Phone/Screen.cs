@@ -261,7 +261,7 @@ namespace ObteMex.Phone
                     Add("Editor", editorCaption, $"Editor [{editorCaption}]: {Flat(editor.Text)}", arg => editor.Text = (arg ?? "").Replace("\\n", "\n"));
                     return;
                 case SearchBar search:
-                    Add("Search", search.Placeholder, $"Search [{search.Placeholder}]: {search.Text}", arg => { search.Text = arg ?? ""; search.OnSearchButtonPressed(); });
+                    Add("Search", search.Placeholder, $"Search [{search.Placeholder}]: {search.Text}", arg => { search.Text = arg ?? ""; if (search.Text.Length > 0) search.OnSearchButtonPressed(); });
                     return;
                 case Button button:
                     if (button.IsEnabled)

@@ -35,6 +35,8 @@ namespace ObteMex.Tests
             Assert.Contains("Showing 30 of 30", s.Phone.List("down"));
             string found = s.Phone.Type("Search...", "morgan");
             Assert.Contains("Showing 1 of 1", found);
+            Assert.Contains("Showing 25 of 30", s.Phone.Type("Search...", ""));
+            s.Phone.Type("Search...", "morgan");
             Assert.Contains("CustomerDetailsPage", s.Phone.Tap("Alice Morgan"));
         }
 
