@@ -12,7 +12,6 @@ namespace ObteMex
     public partial class RequestDetailsPage : ContentPage
     {
         List<Picker> AssignmentPickers = new List<Picker>();
-        List<AssignmentData> PickerAssignments = new List<AssignmentData>();
         RequestDetails Data;
         Dictionary<int, PetInfo> BookedPets = new Dictionary<int, PetInfo>();
         NotesTableSectionController NotesTableController = new NotesTableSectionController();
@@ -106,7 +105,6 @@ namespace ObteMex
                             Picker picker = new Picker();
                             picker.Title = string.Format("{0} for {1}", assignment.description, pet.name);
                             AssignmentPickers.Add(picker);
-                            PickerAssignments.Add(assignment);
 
                             // Each picker item index equals its index in assignment.data.
                             // UpdateRequest uses picker.SelectedIndex to read data[...].id, so the
@@ -222,11 +220,12 @@ namespace ObteMex
                 List<Assignment> assignments = new List<Assignment>();
 
 
-                // Picker i is paired with the assignment it was built for, since DisplayData builds
-                // the pickers pet by pet, not in the order of requiredAssignments.
+                // Picker i is paired with requiredAssignments[i]. This relies on the pickers
+                // having been created in the same order as requiredAssignments. DisplayData builds
+                // them pet by pet and then in array order, so both orders must keep matching.
                 for (int i = 0; i < AssignmentPickers.Count; i++)
                 {
-                    AssignmentData assignmentData = PickerAssignments[i];
+                    AssignmentData assignmentData = Data.requiredAssignments[i];
                     Picker picker = AssignmentPickers[i];
 
                     Assignment assign = new Assignment()
