@@ -51,6 +51,12 @@ namespace ObteMex
 
         void PhotoUploadComplete(bool success)
         {
+            // Cancel empties the list and closes the page, so an upload that answers after it
+            // changes nothing.
+            if (_ImageByteList.Count == 0)
+            {
+                return;
+            }
             if(success)
             {
                 _ImageUploadIndex ++;
@@ -70,8 +76,8 @@ namespace ObteMex
 
 		void CancelUpload(System.Object sender, System.EventArgs e)
         {
-            // With the list emptied, a pending success callback fails the index check, so no
-            // further photo is started.
+            // With the list emptied, a pending callback returns at once, so no further photo is
+            // started and the page is not closed twice.
             _ImageByteList.Clear();
             PopPage();
         }

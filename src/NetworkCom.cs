@@ -191,6 +191,18 @@ namespace ObteMex
         }
 
         /// <summary>
+        /// A request that throws, as it does without a network or when the connection drops, is
+        /// handled like a failed status: the error shows, the loading screen hides and the user is
+        /// sent home.
+        /// </summary>
+        private static void ParseException(string failLocation, Exception e)
+        {
+            App.DisplayErrorAlert("Network Error", String.Format("{0} - {1}", failLocation, e.Message));
+            App.HideLoadingScreen();
+            App.ReturnHome();
+        }
+
+        /// <summary>
         /// If deserialization fails, the callback is never called. The user is sent home instead.
         /// </summary>
         private static void SafeDeserialize<T>(NetworkCallBackDelegate<T> CallBack, string content)
@@ -227,8 +239,18 @@ namespace ObteMex
 
         private async void GetData<T>(NetworkCallBackDelegate<T> CallBack, string url)
         {
-            var response = await client.GetAsync(new Uri(url));
-            string blah = await response.Content.ReadAsStringAsync();
+            HttpResponseMessage response;
+            string blah;
+            try
+            {
+                response = await client.GetAsync(new Uri(url));
+                blah = await response.Content.ReadAsStringAsync();
+            }
+            catch (Exception e)
+            {
+                ParseException("GetData Fail", e);
+                return;
+            }
             if (response.IsSuccessStatusCode)
                 SafeDeserialize(CallBack, blah);
             else
@@ -237,8 +259,19 @@ namespace ObteMex
 
         private async void GetData<T>(NetworkSucessCallBackDelegate<T> CallBack, string url)
         {
-            var response = await client.GetAsync(new Uri(url));
-            string content = await response.Content.ReadAsStringAsync();
+            HttpResponseMessage response;
+            string content;
+            try
+            {
+                response = await client.GetAsync(new Uri(url));
+                content = await response.Content.ReadAsStringAsync();
+            }
+            catch (Exception e)
+            {
+                CallBack(Activator.CreateInstance<T>(), false);
+                ParseException("GetData Fail", e);
+                return;
+            }
             if (response.IsSuccessStatusCode)
                 SafeDeserialize_sucess(CallBack, content);
             else
@@ -259,8 +292,19 @@ namespace ObteMex
             var oC = new StringContent(JsonConvert.SerializeObject(data));
             oC.Headers.ContentType = new MediaTypeHeaderValue("application/json");
 
-            var response = await client.PutAsync(new Uri(url), oC);
-            var content = await response.Content.ReadAsStringAsync();
+            HttpResponseMessage response;
+            string content;
+            try
+            {
+                response = await client.PutAsync(new Uri(url), oC);
+                content = await response.Content.ReadAsStringAsync();
+            }
+            catch (Exception e)
+            {
+                ParseException("PutData", e);
+                CallBack(data, false);
+                return;
+            }
             if (response.IsSuccessStatusCode)
                 CallBack(data, true);
             else
@@ -277,8 +321,19 @@ namespace ObteMex
             var oC = new StringContent(JsonConvert.SerializeObject(data));
             oC.Headers.ContentType = new MediaTypeHeaderValue("application/json");
 
-            var response = await client.PostAsync(new Uri(url), oC);
-            var content = await response.Content.ReadAsStringAsync();
+            HttpResponseMessage response;
+            string content;
+            try
+            {
+                response = await client.PostAsync(new Uri(url), oC);
+                content = await response.Content.ReadAsStringAsync();
+            }
+            catch (Exception e)
+            {
+                ParseException("PostData", e);
+                CallBack(data is T ? (T)data : Activator.CreateInstance<T>(), false);
+                return;
+            }
             if (response.IsSuccessStatusCode)
                 SafeDeserialize_sucess(CallBack, content);
             else
@@ -316,8 +371,9 @@ namespace ObteMex
             }
             catch (Exception e)
             {
-                // After an exception only an alert is shown, and the callback is not called.
+                // After an exception an alert is shown, and the caller is told of the failure.
                 App.DisplayErrorAlert("Exception", String.Format("{0}\n{1}", e.GetType(), e.Message));
+                CallBack(false);
             }
         }
 
@@ -327,8 +383,19 @@ namespace ObteMex
         /// </summary>
         private async void DeleteData(NetworkCallBackDelegate<bool> CallBack, string url)
         {
-            var response = await client.DeleteAsync(new Uri(url));
-            string content = await response.Content.ReadAsStringAsync();
+            HttpResponseMessage response;
+            string content;
+            try
+            {
+                response = await client.DeleteAsync(new Uri(url));
+                content = await response.Content.ReadAsStringAsync();
+            }
+            catch (Exception e)
+            {
+                ParseException("DeleteData", e);
+                CallBack(false);
+                return;
+            }
             if (response.IsSuccessStatusCode)
                 CallBack(true);
             else
@@ -562,9 +629,19 @@ namespace ObteMex
         {
             // This is an absolute address, from the setting OBTEMEX_TERMS_URL when it is set, and
             // does not use hostUrl. The raw text goes to the callback whether the request succeeds
-            // or fails.
-            var response = await client.GetAsync(new Uri(Environment.GetEnvironmentVariable("OBTEMEX_TERMS_URL") ?? "https://www.vendor.example/bioauthtos.txt"));
-            string content = await response.Content.ReadAsStringAsync();
+            // or fails; a request that throws gives its message.
+            HttpResponseMessage response;
+            string content;
+            try
+            {
+                response = await client.GetAsync(new Uri(Environment.GetEnvironmentVariable("OBTEMEX_TERMS_URL") ?? "https://www.vendor.example/bioauthtos.txt"));
+                content = await response.Content.ReadAsStringAsync();
+            }
+            catch (Exception e)
+            {
+                callBack(e.Message, false);
+                return;
+            }
             if (response.IsSuccessStatusCode)
             {
                 callBack(content, true);

@@ -25,6 +25,13 @@ namespace ObteMex.Tests
             return s.Phone.Tap("Save");
         }
 
+        /// <summary>Presses the button that reads text on the page, as a tap on it does.</summary>
+        static void Press(Element e, string text)
+        {
+            if (e is Button b && b.Text == text) ((IButtonController)b).SendClicked();
+            else foreach (var child in ((IElementController)e).LogicalChildren.ToList()) Press(child, text);
+        }
+
         [Fact]
         public void CustomersSearchPageOnTheLastRowAndOpenAProfile()
         {
@@ -148,6 +155,28 @@ namespace ObteMex.Tests
             Assert.Contains("GalleryPage", gallery);
             Assert.Contains("/images/photo3.jpg", gallery);
             Assert.Equal(500, new System.Net.Http.HttpClient().GetByteArrayAsync(s.Url + "/images/photo3.jpg").Result.Length);
+
+            // Cancel while the photo still uploads: its late answer neither alerts nor closes a page.
+            s.Phone.Tap("Import Photo");
+            s.Phone.Tap("Add Image");
+            s.Phone.Type("answer", photo);
+            s.Phone.Run(() =>
+            {
+                Press(((NavigationPage)Application.Current.MainPage).CurrentPage, "Upload");
+                var upload = Application.Current.MainPage.Navigation.ModalStack.Last();
+                s.Phone.Loop.Enqueue(() => Press(upload, "Cancel"));
+            });
+            Assert.DoesNotContain("ALERT", s.Screen);
+            Assert.Contains("GalleryPage", s.Screen);
+
+            // Without the server the upload fails, and the upload page says so and closes.
+            s.Phone.Tap("Import Photo");
+            s.Phone.Tap("Add Image");
+            s.Phone.Type("answer", photo);
+            s.StopServer();
+            s.Phone.Tap("Upload");
+            Assert.Contains("ALERT Error Uploading Image", s.TapOkOnAlerts());
+            Assert.DoesNotContain("ImageUploadPage", s.Screen);
         }
 
         [Fact]

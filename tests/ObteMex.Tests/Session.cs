@@ -61,11 +61,17 @@ namespace ObteMex.Tests
             }
         }
 
-        /// <summary>Stops the server and starts it again on the same address, from its data file.</summary>
-        public void RestartServer()
+        /// <summary>Stops the server, as when the phone loses its connection.</summary>
+        public void StopServer()
         {
             server.Kill(true);
             server.WaitForExit();
+        }
+
+        /// <summary>Stops the server and starts it again on the same address, from its data file.</summary>
+        public void RestartServer()
+        {
+            StopServer();
             server.Dispose();
             StartServer();
         }
@@ -86,6 +92,21 @@ namespace ObteMex.Tests
         }
 
         public string Screen => Phone.Screen;
+
+        /// <summary>Taps Ok on each alert in turn; every screen seen, the last without an alert.</summary>
+        public string TapOkOnAlerts()
+        {
+            string seen = Screen, screen = seen;
+            while (screen.Contains("ALERT"))
+            {
+                screen = Phone.Tap("Ok");
+                seen += screen;
+            }
+            return seen;
+        }
+
+        /// <summary>The page on top of the app's navigation.</summary>
+        public Xamarin.Forms.Page CurrentPage => Phone.Get(() => ((Xamarin.Forms.NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage);
 
         /// <summary>What the server holds, read as anna through its API.</summary>
         public JsonNode Api(string path, string method = "GET", string body = null)

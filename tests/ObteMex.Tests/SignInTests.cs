@@ -136,6 +136,25 @@ namespace ObteMex.Tests
         }
 
         [Fact]
+        public void WithoutTheServerARequestShowsNetworkErrorAndItsCallerIsTold()
+        {
+            using var s = new Session();
+            s.Phone.Tap("Boarding");
+            s.Phone.Tap("Rocky / Farid Khan");
+            s.StopServer();
+            s.Phone.Tap("Check In", "Toolbar");
+            s.Phone.Tap("Yes");
+            string alerts = s.TapOkOnAlerts();
+            Assert.Contains("ALERT Network Error: PutData - ", alerts);
+            Assert.Contains("ALERT Error Updating", alerts);
+            Assert.Contains("HubPage", s.Screen);
+
+            s.Phone.Tap("Customers");
+            Assert.Contains("ALERT Network Error: GetData Fail - ", s.TapOkOnAlerts());
+            Assert.Contains("HubPage", s.Screen);
+        }
+
+        [Fact]
         public void RulesThatSignInRestsOn()
         {
             using var s = new Session(user: null);
