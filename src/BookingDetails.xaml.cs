@@ -196,8 +196,8 @@ namespace ObteMex
 			}
 			var latetext = "";
 			// Only the date parts are compared, so a check-in later on the start day gets no
-			// warning. start.Value assumes the booking always has a start time.
-			if(DateTime.Now.Date < Data.start.Value.Date)
+			// warning. A booking without a start time gets no warning either.
+			if(DateTime.Now.Date < Data.start?.Date)
 			{
 				latetext = "\n\nWarning: This booking is for a later date.";
 			}

@@ -96,9 +96,9 @@ namespace ObteMex
         {
 
             // Counts only the arrivals rendered after filtering, not expected entries. The search
-            // bar is hidden while no arrivals show.
+            // bar is hidden while no arrivals show, unless a search hides them.
             NoDataLabel.IsVisible = (displayingCount < 1);
-            FilterSearchBar.IsVisible = !NoDataLabel.IsVisible;
+            FilterSearchBar.IsVisible = !NoDataLabel.IsVisible || !string.IsNullOrEmpty(FilterParam);
 
 
             #region CHeckIN
@@ -165,9 +165,10 @@ namespace ObteMex
         private void fullRefresh()
         {
             // The pull-to-refresh spinner is dismissed at once because the app-wide loading screen
-            // takes over until LoadComplete.
+            // takes over until LoadComplete. The search is cleared, as for any other reload.
             refreshView.IsRefreshing = false;
             refreshOnAppear = false;
+            ResetFilter();
 
             ShowLoading(true);
             DashboardDataController._Instance.LoadData(_typeFilter, LoadComplete);
@@ -179,6 +180,7 @@ namespace ObteMex
         {
             FilterParam = args.NewTextValue;
             FilterList();
+            RefreshDisplay();
         }
 
         public void ResetFilter()

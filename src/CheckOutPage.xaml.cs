@@ -74,9 +74,8 @@ namespace ObteMex
                 // end has passed (overdue); one ending today is kept whatever the time.
                 if(booking.checkedInTime != null)
                 {
-                    // end is read with .Value, so a checked-in booking with a null end throws
-                    // here.
-                    if(booking.end.Value.Date != DateTime.Now.Date)
+                    // A checked-in booking with no end is kept.
+                    if(booking.end?.Date != DateTime.Now.Date)
                     {
                         if (DateTime.Now <= booking.end)
                             continue;
@@ -124,8 +123,9 @@ namespace ObteMex
         public void OnRefresh(object obj, EventArgs args)
         {
             // Stops the pull spinner at once; the app loading screen stands in while LoadData
-            // runs.
+            // runs. The search is cleared, as for any other reload.
             DataDisplayList.IsRefreshing = false;
+            ResetFilter();
             DataList.Clear();
 
             ShowLoading(true);

@@ -73,8 +73,12 @@ namespace ObteMex
             Span space = new Span { Text = "  " };
             foreach (var codeId in ids)
             {
-                // item is null for a code not yet added, and the next lines read it.
+                // item is null for a code not yet added, and such a code gets no span.
                 var item = pets ? GetColorCode_pet(codeId) : GetColorCode_customer(codeId);
+                if (item == null)
+                {
+                    continue;
+                }
 
                 Span dt = new Span
                 {
@@ -91,14 +95,21 @@ namespace ObteMex
         {
             foreach (var codeid in codes)
             {
-                table.Add(GenPetCodeView_Full(codeid));
+                // A code not yet added gets no row.
+                if (GetColorCode_pet(codeid) != null)
+                {
+                    table.Add(GenPetCodeView_Full(codeid));
+                }
             }
         }
         public static void TableInit_cus(TableSection table, int[] codes)
         {
             foreach (var codeid in codes)
             {
-                table.Add(GenCusCodeView_Full(codeid));
+                if (GetColorCode_customer(codeid) != null)
+                {
+                    table.Add(GenCusCodeView_Full(codeid));
+                }
             }
         }
 

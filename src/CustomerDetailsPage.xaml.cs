@@ -134,8 +134,8 @@ namespace ObteMex
         public void OnAddressTapped(object sender, EventArgs e)
         {
             // The whole name and address block takes the tap, so it is ignored here when the
-            // address cannot be searched, even if the icon is hidden.
-            if (Data.CanSearchAddress)
+            // address cannot be searched or the user may not see the customer's contact details.
+            if (Data.CanSearchAddress && PermissionsController.hasPermission(PermissionsController.permission.canViewCustomerContactInformation))
             {
                 App.DisplayQuestionPrompt("Open Maps", "Lookup customer address on maps application?", OpenMap);
             }

@@ -9,6 +9,7 @@ namespace ObteMex
     {
         private CustomerContactInfoCollection netData;
         private bool loadingCustomers = false;
+        private int requestNum = 0;
 
 
         public CustomersPage()
@@ -36,8 +37,16 @@ namespace ObteMex
             loadingCustomers = true;
 
             ShowLoading(showLoad);
-            // Pages are requested 25 at a time; LoadComplete runs as the callback.
-            NetworkCom.GetCustomerList(LoadComplete, (int)pageNum, searchParam, 25);
+            // Pages are requested 25 at a time; LoadComplete runs as the callback, for the latest
+            // request only, so a page still loading when a new search starts is dropped.
+            int request = ++requestNum;
+            NetworkCom.GetCustomerList((data) =>
+            {
+                if (request == requestNum)
+                {
+                    LoadComplete(data);
+                }
+            }, (int)pageNum, searchParam, 25);
         }
 
         private void LoadComplete(CustomerContactInfoCollection data)

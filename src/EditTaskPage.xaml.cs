@@ -138,8 +138,9 @@ namespace ObteMex
                 {
                     // Picker index 0 is "unassigned", so index n maps to StaffList[n - 1]; e.g.
                     // SelectedIndex 3 is StaffList[2]. This relies on the picker items being built
-                    // in StaffList order after the one extra entry.
-                    if (AssignPicker.SelectedIndex == 0 || _data.assignedTo.id != AppDataAndSettings.StaffList[AssignPicker.SelectedIndex - 1].id)
+                    // in StaffList order after the one extra entry. An assignee missing from the
+                    // staff list leaves the picker at -1, which is no change.
+                    if (AssignPicker.SelectedIndex == 0 || (AssignPicker.SelectedIndex > 0 && _data.assignedTo.id != AppDataAndSettings.StaffList[AssignPicker.SelectedIndex - 1].id))
                     {
                         return true;
                     }
@@ -191,7 +192,11 @@ namespace ObteMex
             _data.detail = DetailEditor.Text;
             _data.priority = ImportatntSwitch.IsToggled ? "high" : "normal";
 
-            _data.assignedTo = AssignPicker.SelectedIndex == 0 ? null : AppDataAndSettings.StaffList[AssignPicker.SelectedIndex - 1];
+            // With no selection (an assignee missing from the staff list) the task keeps its assignee.
+            if (AssignPicker.SelectedIndex >= 0)
+            {
+                _data.assignedTo = AssignPicker.SelectedIndex == 0 ? null : AppDataAndSettings.StaffList[AssignPicker.SelectedIndex - 1];
+            }
 
             if (DueDateSwitch.IsToggled)
             {

@@ -23,6 +23,9 @@ namespace ObteMex {
 
             //bioswitch first to prevent switch side effects
             if (BioAuthenticator.BioAuthAvilable) {
+                // Still attached when the page shows again without a trip through setup (after
+                // turning it off, or on resume), so it is taken off before the switch is set.
+                BioSwitch.Toggled -= BiometricSwitch_Toggled;
                 //just typed it in, so for sure the want to use it.
                 if (AppDataAndSettings.UserActivatedBiometrics) {
                     //we don't trigger the switch event so it doesnt nav away

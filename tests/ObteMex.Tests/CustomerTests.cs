@@ -43,6 +43,17 @@ namespace ObteMex.Tests
             string found = s.Phone.Type("Search...", "morgan");
             Assert.Contains("Showing 1 of 1", found);
             Assert.Contains("Showing 25 of 30", s.Phone.Type("Search...", ""));
+
+            // A search started while the next page still loads shows only its own answer.
+            var page = (CustomersPage)s.CurrentPage;
+            s.Phone.Run(() =>
+            {
+                var rows = (System.Collections.IList)page.FindByName<ListView>("CustomerList").ItemsSource;
+                page.ItemAppear(null, new ItemVisibilityEventArgs(rows[rows.Count - 1], rows.Count - 1));
+                page.OnTextChanged(null, new TextChangedEventArgs("", "morgan"));
+                page.OnSearchButtonPressed(null, EventArgs.Empty);
+            });
+            Assert.Contains("Showing 1 of 1", s.Screen);
             s.Phone.Type("Search...", "morgan");
             Assert.Contains("CustomerDetailsPage", s.Phone.Tap("Alice Morgan"));
         }
@@ -104,6 +115,7 @@ namespace ObteMex.Tests
             string profile = s.Phone.Tap("Alice Morgan");
             Assert.DoesNotContain("Contact Info", profile);
             Assert.DoesNotContain("555-0101", profile);
+            Assert.DoesNotContain("Open Maps", s.Phone.Tap("Alice Morgan"));
         }
 
         [Fact]
@@ -247,10 +259,16 @@ namespace ObteMex.Tests
             Assert.Equal("no contact info avilable", s.Phone.Get(() => new CustomerContactInfo().DetailDisplay));
             Assert.Equal("555\na@b", s.Phone.Get(() => new CustomerContactInfo { phone = "555", email = "a@b" }.DetailDisplay));
 
-            var spans = s.Phone.Get(() => ColorCodeController.GetColorCodeString_pet(new[] { 1, 2 }).Spans.Select(x => x.Text).ToList());
+            var spans = s.Phone.Get(() => ColorCodeController.GetColorCodeString_pet(new[] { 1, 99, 2 }).Spans.Select(x => x.Text).ToList());
             Assert.Equal(new[] { "", "\u00A0\u00A01\u00A0\u00A0", "  ", "\u00A0\u00A02\u00A0\u00A0", "  " }, spans);
             Assert.Null(s.Phone.Get(() => ColorCodeController.GetColorCode_customer(9)));
             Assert.Equal("Pays on pick-up", s.Phone.Get(() => ColorCodeController.GetColorCode_customer(2).description));
+            Assert.Equal(1, s.Phone.Get(() =>
+            {
+                var codes = new TableSection();
+                ColorCodeController.TableInit_cus(codes, new[] { 9, 2 });
+                return codes.Count;
+            }));
 
             var notes = s.Phone.Get(() =>
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Xunit;
 
 namespace ObteMex.Tests
@@ -26,12 +27,18 @@ namespace ObteMex.Tests
             string filtered = s.Phone.Type("Search...", "grace");
             Assert.Contains("Milo / Grace Lee", filtered);
             Assert.DoesNotContain("Rocky", filtered);
+            s.Phone.Type("Search...", "zzz");
+            string refreshed = s.Phone.List();
+            Assert.Contains("Search [Search...]:", refreshed);
+            Assert.Contains("Rocky", refreshed);
 
             string guests = s.Phone.Tap("Guests");
             Assert.Contains("Charlie / Daniel Park | K3", guests);
             Assert.Contains("Rex / Alice Morgan | 1 | K5", guests);
             Assert.DoesNotContain("Daisy", guests);
 
+            // A checked-in booking with no end is still listed for check-out.
+            s.Phone.Run(() => DashboardDataController._Instance.GetBooking(203).end = null);
             string checkOut = s.Phone.Tap("Check Out");
             Assert.Contains("Charlie / Daniel Park | Expected Depature", checkOut);
             Assert.Contains("Checked Out Today | Daisy / Emma Brown | Departed", checkOut);
@@ -39,7 +46,7 @@ namespace ObteMex.Tests
 
             s.Api("bookings/203", "PUT", $"{{\"checkedInTime\":\"{DateTime.Now.AddDays(-2):s}\",\"checkedOutTime\":\"{DateTime.Now:s}\",\"kennel\":\"K3\"}}");
             Assert.Contains("Charlie / Daniel Park | Expected Depature", s.Screen);
-            string refreshed = s.Phone.List();
+            refreshed = s.Phone.List();
             Assert.Contains("Charlie / Daniel Park | Departed", refreshed);
             Assert.DoesNotContain("Expected Depature", refreshed);
 
@@ -65,6 +72,9 @@ namespace ObteMex.Tests
             string details = s.Phone.Tap("Rocky / Farid Khan");
             Assert.Contains("BookingDetails", details);
             Assert.Contains("LATE FOR CHECK-IN", details);
+            // A booking with no start time checks in too.
+            var page = s.CurrentPage;
+            s.Phone.Run(() => ((BookingData)typeof(BookingDetails).GetField("Data", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page)).start = null);
             Assert.Contains("ALERT Check In: Check in Rocky?", s.Phone.Tap("Check In", "Toolbar"));
             string dashboard = s.Phone.Tap("Yes");
             Assert.Contains("DashboardPage", dashboard);

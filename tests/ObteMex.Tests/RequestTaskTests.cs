@@ -209,6 +209,19 @@ namespace ObteMex.Tests
             Assert.Contains("ALERT Unsaved Changes", s.Phone.Back());
             Assert.Contains("TaskDetailsPage", s.Phone.Tap("Yes"));
 
+            // An assignee no longer on the staff list leaves the picker empty; the task keeps them.
+            s.Api("tasks/905", "PUT", "{\"title\":\"Clean grooming room\",\"detail\":\"Before the afternoon groom\",\"priority\":\"normal\",\"assignedTo\":{\"id\":7,\"name\":\"Dora Former\"}}");
+            s.Phone.Tap("Home");
+            s.Phone.Tap("Tasks");
+            s.Phone.Tap("To-do (all)");
+            s.Phone.Tap("Clean grooming room");
+            s.Phone.Tap("Edit", "Toolbar");
+            Assert.Contains("TaskDetailsPage", s.Phone.Tap("Cancel"));
+            s.Phone.Tap("Edit", "Toolbar");
+            s.Phone.Type("Title:", "Clean the grooming room");
+            s.Phone.Tap("Save");
+            Assert.Equal(7, (int)s.Api("tasks/905")["assignedTo"]["id"]);
+
             s.Phone.Tap("Home");
             s.Phone.Tap("Tasks");
             s.Phone.Tap("New Task");

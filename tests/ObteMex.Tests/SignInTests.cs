@@ -72,6 +72,12 @@ namespace ObteMex.Tests
             Assert.Null(s.Phone.Get(() => AppDataAndSettings.BioAuthPass));
             Assert.Null(s.Phone.Get(() => AppDataAndSettings.BioAuthUserName));
             Assert.False(s.Phone.Get(() => AppDataAndSettings.biometricsEnabled));
+
+            // The page shows again on resume, as the platform does; turning it on opens one setup page.
+            var settings = s.CurrentPage;
+            s.Phone.Run(() => { settings.SendDisappearing(); settings.SendAppearing(); });
+            s.Phone.Tap("Biometric Login");
+            Assert.Contains("SettingsPage", s.Phone.Back());
         }
 
         [Fact]
