@@ -51,7 +51,8 @@ namespace ObteMex
         #region properties
         public static string loginToken
         {
-            // Blocks the calling thread until the storage read finishes.
+            // Blocks the calling thread until the storage read finishes; the read does not resume
+            // on the calling thread, so blocking the UI thread cannot deadlock it.
             get => Secure_GetValueOrDefaultAsync(TokenKey, TokenDefault).Result;
             // Assigning null removes the stored entry rather than storing null.
             set => Secure_AddOrUpdateValueAsync(TokenKey, value);
@@ -110,7 +111,7 @@ namespace ObteMex
         {
             try
             {
-                return await SecureStorage.GetAsync(key);
+                return await SecureStorage.GetAsync(key).ConfigureAwait(false);
             }
             catch (Exception e)
             {

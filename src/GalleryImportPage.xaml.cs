@@ -36,7 +36,10 @@ namespace ObteMex
 
         void OnGetAvailableGalleriesComplete(GalleryInfoCollection gic)
         { 
-            // Each gallery's name and id are appended together so they stay aligned by position.
+            // Each gallery's name and id are appended together so they stay aligned by position;
+            // both are emptied first, since this runs on every appearance.
+            GalleryPicker.Items.Clear();
+            GalleryIds.Clear();
             foreach(GalleryInfo gi in gic.items)
             {
                 GalleryPicker.Items.Add(gi.name);
@@ -128,7 +131,12 @@ namespace ObteMex
             else
             {
                 // The picker's entries are added in the same order as GalleryIds, so the selected
-                // index also indexes GalleryIds.
+                // index also indexes GalleryIds; with no gallery to pick it is -1.
+                if (GalleryPicker.SelectedIndex < 0)
+                {
+                    App.DisplayErrorAlert("No Gallery", "You need to select a gallery to upload to.");
+                    return;
+                }
                 _selectedGalleryId = GalleryIds[GalleryPicker.SelectedIndex];
                 StartUploadingPhotos();
             }
@@ -136,6 +144,12 @@ namespace ObteMex
 
         void OnGalleryCreated(GalleryInfo newGal, bool created)
         {
+            // A failed creation has already been reported, and there is no gallery to upload to.
+            if (!created)
+            {
+                SetUiState(GalleryImportState.SelectGallery);
+                return;
+            }
             _selectedGalleryId = newGal.id;
             StartUploadingPhotos();
         }
