@@ -15,7 +15,8 @@ namespace ObteMex{
 			// is set.
 			if (id != customerId || forceRefresh){
 				id = customerId;
-				NetworkCom.GetCustomerBookings(DataLoaded, id);
+				// An answer for a customer that is no longer the current one is dropped.
+				NetworkCom.GetCustomerBookings((netData) => { if (id == customerId) DataLoaded(netData); }, id);
 			} else {
 				// With data still null, nothing is called here; a pending DataLoaded calls the
 				// callback stored above.

@@ -94,8 +94,8 @@ namespace ObteMex
 			//no data
 			NoDataLabel.IsVisible		= DataList.Count < 1;
 
-			// The search bar is hidden whenever the filtered list is empty, so a search that
-			// matches nothing also hides it.
+			// The search bar is hidden whenever the filtered list is empty; each load clears the
+			// search first, so that is when there are no guests.
 			FilterSearchBar.IsVisible	= !NoDataLabel.IsVisible;
 		}
 
@@ -109,8 +109,9 @@ namespace ObteMex
 		public void OnRefresh( object obj, System.EventArgs args )
 		{
 			// Turns off the built-in spinner at once; the app loading screen stands in for it
-			// until LoadComplete.
+			// until LoadComplete. The search is cleared, as for any other reload.
 			DataDisplayList.IsRefreshing	= false;
+			ResetFilter();
 
 			//full reload
 			DataList.Clear();

@@ -110,9 +110,10 @@ namespace ObteMex  {
       foreach(String p in AppDataAndSettings.myProfile.permissions) {
         PermissionsController.addPermission(p);
       }
+      // Rebuilt from this login's staff list, so no entry from an earlier login stays.
+      AppDataAndSettings.IndexedStaffInfo.Clear();
       foreach(StaffInfo x in AppDataAndSettings.StaffList) {
-        // IndexedStaffInfo is never cleared here, so entries from an earlier login stay. The check
-        // skips ids already present, because Dictionary.Add throws on a duplicate key.
+        // The check skips a repeated id, because Dictionary.Add throws on a duplicate key.
         if (!AppDataAndSettings.IndexedStaffInfo.ContainsKey(x.id)) {
           AppDataAndSettings.IndexedStaffInfo.Add(x.id, x);
         }

@@ -443,8 +443,8 @@ namespace ObteMex
         public static void GetCustomerList(NetworkCallBackDelegate<CustomerContactInfoCollection> callBack, int page = 0, string searchParam = "", int pageSize = 25)
         {
             // This endpoint spells the key as "pagesize" in lowercase, while the other lists use
-            // "pageSize".
-            _instance.GetData(callBack, BuildUrlString(String.Format("customers/?page={0}&pagesize={1}&search={2}", page, pageSize, searchParam)));
+            // "pageSize". The search text is escaped, so '&', '#' or '=' in it stay part of it.
+            _instance.GetData(callBack, BuildUrlString(String.Format("customers/?page={0}&pagesize={1}&search={2}", page, pageSize, Uri.EscapeDataString(searchParam))));
         }
 
         public static void GetCustomerProfile(NetworkCallBackDelegate<CustomerProfile> callBack, int id)

@@ -80,9 +80,9 @@ namespace ObteMex
 
         public void OnRefresh(object obj, EventArgs args)
         {
-            // Passing false keeps the full-screen loading overlay hidden, because the list's own
-            // pull-to-refresh spinner already shows progress.
-            LoadStart(false);
+            // The list's own spinner is turned off at once, so the full-screen loading overlay
+            // shows progress until LoadComplete.
+            LoadStart(true);
             RequestList.IsRefreshing = false;
         }
 

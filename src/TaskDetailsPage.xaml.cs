@@ -167,8 +167,9 @@ namespace ObteMex
                         ShowLoading(true);
                         //Save
                         _data.complete = complete;
-                        // completedBy is set to the current user even when marking incomplete.
-                        _data.completedBy = AppDataAndSettings.myInfo;
+                        // completedBy is the current user when marking complete, and none when
+                        // marking incomplete.
+                        _data.completedBy = complete ? AppDataAndSettings.myInfo : null;
                         NetworkCom.UpdateTaskData(SaveComplete, _data);
                     }
                 });
@@ -187,8 +188,10 @@ namespace ObteMex
         {
             if (_Loading)
                 return;
+            ShowLoading(true);
             NetworkCom.DeleteTaskData((completed) =>
             {
+                ShowLoading(false);
                 if (completed)
                 {
                     Navigation.PopAsync();
