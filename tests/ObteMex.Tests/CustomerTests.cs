@@ -172,9 +172,10 @@ namespace ObteMex.Tests
             s.Phone.Tap("Import Photo");
             s.Phone.Tap("Add Image");
             s.Phone.Type("answer", photo);
+            var import = s.CurrentPage;
             s.Phone.Run(() =>
             {
-                Press(((NavigationPage)Application.Current.MainPage).CurrentPage, "Upload");
+                Press(import, "Upload");
                 var upload = Application.Current.MainPage.Navigation.ModalStack.Last();
                 s.Phone.Loop.Enqueue(() => Press(upload, "Cancel"));
             });
