@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ObteMex.Tests
 {
-    /// <summary>Jobs 8, 9, 10, 11 and 14: customers, pets, galleries and notes.</summary>
+    /// <summary>Customers, pets, galleries and notes.</summary>
     public class CustomerTests
     {
         /// <summary>Opens Alice Morgan's profile from the hub, as a person searches for her.</summary>

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ObteMex.Tests
 {
-    /// <summary>Jobs 5, 6 and 7: the dashboards, booking details and expected bookings.</summary>
+    /// <summary>The dashboards, booking details and expected bookings.</summary>
     public class DashboardTests
     {
         [Fact]

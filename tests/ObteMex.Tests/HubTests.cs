@@ -2,7 +2,7 @@ using Xunit;
 
 namespace ObteMex.Tests
 {
-    /// <summary>Job 4 and issues 4, 5 and 6: the hub, the messages list and the notifications list.</summary>
+    /// <summary>The hub, the messages list and the notifications list.</summary>
     public class HubTests
     {
         [Fact]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace ObteMex.Tests
 {
-    /// <summary>Jobs 12, 13 (reply) and 15: requests, replies and tasks; issue 7: the task list's actions.</summary>
+    /// <summary>Requests, replies and tasks, with the task list's actions.</summary>
     public class RequestTaskTests
     {
         [Fact]

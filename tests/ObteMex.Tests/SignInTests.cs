@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ObteMex.Tests
 {
-    /// <summary>Jobs 1, 2, 3, 17, 18 and 19: sign-in, settings and the session.</summary>
+    /// <summary>Sign-in, settings and the session.</summary>
     public class SignInTests
     {
         [Fact]
