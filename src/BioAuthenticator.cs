@@ -48,30 +48,30 @@ namespace ObteMex
         /// </summary>
         public static string FailPhrase(FingerprintAuthenticationResultStatus failcode)
         {
-            string a = "";
-            string b = "please try again";
-            string c = "";
+            string reason = "";
+            string retry = "please try again";
+            string suffix = "";
 
             switch (failcode)
             {
                 case FingerprintAuthenticationResultStatus.Canceled:
-                    a = "User Canceled: ";
-                    c = "";
+                    reason = "User Canceled: ";
+                    suffix = "";
                     break;
                 case FingerprintAuthenticationResultStatus.NotAvailable:
-                    a = "Service unavilable: ";
-                    c = " later";
+                    reason = "Service unavilable: ";
+                    suffix = " later";
                     break;
                 case FingerprintAuthenticationResultStatus.TooManyAttempts:
-                    a = "To many attempts: ";
-                    c = " later";
+                    reason = "To many attempts: ";
+                    suffix = " later";
                     break;
                 case FingerprintAuthenticationResultStatus.Denied:
-                    a = "Access Denied: ";
-                    c = " later";
+                    reason = "Access Denied: ";
+                    suffix = " later";
                     break;
             }
-            return $"{a}{b}{c}";
+            return $"{reason}{retry}{suffix}";
         }
 
         public static string ActionString => $"Please scan your {DeviceAuthenticationType} to login to your account";

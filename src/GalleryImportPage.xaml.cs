@@ -16,7 +16,7 @@ namespace ObteMex
         List<int> GalleryIds = new List<int>();
 
         int left = 0;
-        int right = 0;
+        int top = 0;
         int maxCols = 2;
 
         public GalleryImportPage(int customerId)
@@ -73,13 +73,13 @@ namespace ObteMex
 
             // Fills a two-column grid row by row: with maxCols 2, images go to (0,0), (1,0),
             // (0,1), (1,1) and so on.
-            ImageStack.Children.Add(img, left, right);
+            ImageStack.Children.Add(img, left, top);
 
             left++;
             if (left == maxCols)
             {
                 left = 0;
-                right++;
+                top++;
             }
         }
 

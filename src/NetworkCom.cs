@@ -240,11 +240,11 @@ namespace ObteMex
         private async void GetData<T>(NetworkCallBackDelegate<T> CallBack, string url)
         {
             HttpResponseMessage response;
-            string blah;
+            string content;
             try
             {
                 response = await client.GetAsync(new Uri(url));
-                blah = await response.Content.ReadAsStringAsync();
+                content = await response.Content.ReadAsStringAsync();
             }
             catch (Exception e)
             {
@@ -252,9 +252,9 @@ namespace ObteMex
                 return;
             }
             if (response.IsSuccessStatusCode)
-                SafeDeserialize(CallBack, blah);
+                SafeDeserialize(CallBack, content);
             else
-                ParseResponseCode("GetData Fail", response.StatusCode, blah);
+                ParseResponseCode("GetData Fail", response.StatusCode, content);
         }
 
         private async void GetData<T>(NetworkSucessCallBackDelegate<T> CallBack, string url)

@@ -35,9 +35,9 @@ namespace ObteMex
         /// </summary>
         public static void addPermission(string type)
         {
-            if(Enum.TryParse(type, out permission dkl))
+            if(Enum.TryParse(type, out permission parsed))
             {
-                if (!hasPermission(dkl))
+                if (!hasPermission(parsed))
                 {
                     permissions.Add(type, true);
                 }
