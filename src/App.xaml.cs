@@ -131,9 +131,7 @@ namespace ObteMex
 
         public static void ViewNotificationDetails(int noteId)
         {
-            Page pg;
-            pg = new NotificationDetailsPage(noteId);
-            RenmeRenNavController.PushPage(pg);
+            RenmeRenNavController.PushPage(new NotificationDetailsPage(noteId));
         }
 
         public static void ViewCustomerProfile(int customerID, Boolean fromPetProfile = false)

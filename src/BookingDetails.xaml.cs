@@ -218,8 +218,7 @@ namespace ObteMex
 			{
 				return;
 			}
-			var latetext = "";
-			bool answer = await DisplayAlert("Check Out", $"Check out {Data.pet.name}?" + latetext, "Yes", "No");
+			bool answer = await DisplayAlert("Check Out", $"Check out {Data.pet.name}?", "Yes", "No");
 			if (answer)
 			{
 				updating = true;

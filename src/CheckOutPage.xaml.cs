@@ -31,8 +31,8 @@ namespace ObteMex
             DataDisplayList.ItemsSource = DataList;
             DataDisplayList.IsPullToRefreshEnabled = true;
 
-            DataDisplayList.ItemTapped += new EventHandler<ItemTappedEventArgs>(OnTapped);
-            DataDisplayList.Refreshing += new System.EventHandler(OnRefresh);
+            DataDisplayList.ItemTapped += OnTapped;
+            DataDisplayList.Refreshing += OnRefresh;
         }
 
         protected override void OnAppearing()

@@ -84,7 +84,7 @@ namespace ObteMex
                 {
                     ForegroundColor = Color.Black,
                     BackgroundColor = Color.FromHex(item.color),
-                    Text = $"\u00A0\u00A0{item.code.ToString()}\u00A0\u00A0"
+                    Text = $"\u00A0\u00A0{item.code}\u00A0\u00A0"
                 };
                 str.Spans.Add(dt);
                 str.Spans.Add(space);

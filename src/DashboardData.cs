@@ -38,7 +38,7 @@ namespace ObteMex
         {
             get
             {
-                return dataObj.hasHighPriorityNote ? ImageSource.FromFile("icon_important.png") : (ImageSource)null;
+                return dataObj.hasHighPriorityNote ? ImageSource.FromFile("icon_important.png") : null;
             }
         }
 

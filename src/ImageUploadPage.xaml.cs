@@ -46,7 +46,7 @@ namespace ObteMex
             uploadImage.free = true;
             uploadImage.image = _ImageByteList[_ImageUploadIndex];
 
-            NetworkCom.UploadPhoto(new NetworkSucessCallBackDelegate(PhotoUploadComplete), uploadImage, _customerId, _galleryId);
+            NetworkCom.UploadPhoto(PhotoUploadComplete, uploadImage, _customerId, _galleryId);
         }
 
         void PhotoUploadComplete(bool success)

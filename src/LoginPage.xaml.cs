@@ -18,8 +18,8 @@ namespace ObteMex  {
       _instance = this;
       Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
       LoginForm.IsVisible = true;
-      _instance.LogoImage.Source = ImageSource.FromFile("logo.png");
-      versionLabel.Text = string.Format("{0}", "v4.77");
+      LogoImage.Source = ImageSource.FromFile("logo.png");
+      versionLabel.Text = App.buildID;
     }
 
     protected override void OnAppearing() {
@@ -39,7 +39,7 @@ namespace ObteMex  {
       BioAuthLabel.Text = string.Format("Tap here to Login using {0} scanner.", BioAuthenticator.DeviceAuthenticationType);
       if(App.LiveBuild == false) {
           ConnectionStatusLabel.IsVisible = true;
-          ConnectionStatusLabel.Text = String.Format("Debug Mode Build {1}- Api Target: {0}", App.BuildTarget.DotCom.ToString(), AppDataAndSettings.autoLoginEnabled?"- Autologin enabled ":"");
+          ConnectionStatusLabel.Text = String.Format("Debug Mode Build {1}- Api Target: {0}", App.CurrentBuildTarget, AppDataAndSettings.autoLoginEnabled?"- Autologin enabled ":"");
       }
       if(AppDataAndSettings.userName != null) {
         userNameEntry.Text = AppDataAndSettings.userName;

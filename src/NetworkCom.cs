@@ -142,7 +142,7 @@ namespace ObteMex
                 ExceptionEnvelope ee = new ExceptionEnvelope()
                 {
                     exception = e,
-                    simpleMessage = e.Message.ToString()
+                    simpleMessage = e.Message
                 };
                 onFailCallback(ee);
             }
@@ -162,8 +162,7 @@ namespace ObteMex
 
         private static T Deserialize<T>(string data)
         {
-            T deserialized = JsonConvert.DeserializeObject<T>(data);
-            return deserialized;
+            return JsonConvert.DeserializeObject<T>(data);
         }
 
         /// <summary>
@@ -434,7 +433,7 @@ namespace ObteMex
 
         public static void GetNotificationHubData(NetworkCallBackDelegate<NotificationHubData> callBack)
         {
-            _instance.GetData(callBack, BuildUrlString(String.Format("notificationsHub")));
+            _instance.GetData(callBack, BuildUrlString("notificationsHub"));
         }
 
         #endregion
@@ -574,22 +573,22 @@ namespace ObteMex
 
         public static void GetHubData(NetworkCallBackDelegate<HubData> callBack)
         {
-            _instance.GetData(callBack, BuildUrlString(String.Format("home")));
+            _instance.GetData(callBack, BuildUrlString("home"));
         }
 
         public static void GetUserProfile(NetworkCallBackDelegate<UserProfile> callBack)
         {
-            _instance.GetData(callBack, BuildUrlString(String.Format("me")));
+            _instance.GetData(callBack, BuildUrlString("me"));
         }
 
         public static void GetAccountInfo(NetworkCallBackDelegate<AccountInformation> callBack)
         {
-            _instance.GetData(callBack, BuildUrlString(String.Format("account")));
+            _instance.GetData(callBack, BuildUrlString("account"));
         }
 
-        public static void LogAppMessage(ObteMex.models.AppLogMessage message, NetworkSucessCallBackDelegate<ObteMex.models.AppLogResponse> callBack)
+        public static void LogAppMessage(AppLogMessage message, NetworkSucessCallBackDelegate<AppLogResponse> callBack)
         {
-            _instance.PostData(callBack, BuildUrlString(String.Format("log")), message);
+            _instance.PostData(callBack, BuildUrlString("log"), message);
         }
         #endregion
 
@@ -609,7 +608,7 @@ namespace ObteMex
 
         public static void GetBookingData(NetworkCallBackDelegate<BookingData> callBack, int id)
         {
-            _instance.GetData(callBack, BuildUrlString(String.Format("bookings/{0}", id.ToString())));
+            _instance.GetData(callBack, BuildUrlString(String.Format("bookings/{0}", id)));
         }
 
         public static void UpdateBooking(NetworkSucessCallBackDelegate<BookingData> callBack, BookingData data)
@@ -619,7 +618,7 @@ namespace ObteMex
 
         public static void CreateBookingFromGhostData(NetworkSucessCallBackDelegate<GhostBookingConversionData> callBack, GhostBookingConversionData data)
         {
-            _instance.PostData(callBack, BuildUrlString(String.Format("bookings")), data);
+            _instance.PostData(callBack, BuildUrlString("bookings"), data);
         }
         #endregion
 
@@ -662,7 +661,7 @@ namespace ObteMex
         /// </summary>
         public static void GetRenmeRenTasks(NetworkCallBackDelegate<RenmeRenTaskCollection> callBack)
         {
-            _instance.GetData(callBack, BuildUrlString(String.Format("tasks")));
+            _instance.GetData(callBack, BuildUrlString("tasks"));
         }
 
         /// <summary>

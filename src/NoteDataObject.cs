@@ -63,8 +63,8 @@ namespace ObteMex
 
             im.HorizontalOptions = LayoutOptions.Start;
             im.VerticalOptions = LayoutOptions.Center;
-            im.HeightRequest = 15;
-            im.WidthRequest = 15;
+            im.HeightRequest = RenmeRenNotes.IconSize;
+            im.WidthRequest = RenmeRenNotes.IconSize;
             im.Source = image;
 
             StackLayout labelWrap = new StackLayout
@@ -79,7 +79,7 @@ namespace ObteMex
 
             ViewCell vc = new ViewCell
             {
-                Height = 40,
+                Height = RenmeRenNotes.CellSize,
                 View = labelWrap
             };
             // Each call adds a handler to a new cell, so regenerating the view does not stack

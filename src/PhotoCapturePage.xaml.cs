@@ -16,8 +16,7 @@ namespace ObteMex
 
         public async void OnTakePhoto(object sender, EventArgs evta)
         {
-            MediaFile file;
-            file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions{});
+            MediaFile file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions{});
             // A null file means the user cancelled, so the slot keeps its current picture.
             if (file == null)
                 return;
@@ -28,8 +27,7 @@ namespace ObteMex
 
         public async void OnPickPhoto(object sender, EventArgs evta)
         {
-            MediaFile file;
-            file = await CrossMedia.Current.PickPhotoAsync();
+            MediaFile file = await CrossMedia.Current.PickPhotoAsync();
             if (file == null)
                 return;
             ImageSlot.Source = ImageSource.FromStream(() => { return file.GetStream(); });

@@ -121,7 +121,7 @@ namespace ObteMex
                 }
             }
 
-            FormatBookingDetailLabel(petCountLabel, $"Pets Booked: {Data.pets.Count().ToString()}", true);
+            FormatBookingDetailLabel(petCountLabel, $"Pets Booked: {Data.pets.Count()}", true);
             FormatBookingDetailLabel(bookingNumberLabel, $"Booking Number: {Data.bookingNumber}", true);
             FormatBookingDetailLabel(bookingStatusLabel, $"Booking Status: {Data.status}", true);
             FormatBookingDetailLabel(datesAndTimesDisplayLabel, $"Dates and time: {Data.datesAndTimesDisplay}", false);

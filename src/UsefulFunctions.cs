@@ -14,8 +14,7 @@ namespace ObteMex
         public static int RandomRange(int min, int max)
         {
             Random rnd = new Random();
-            int value = rnd.Next(min, max);
-            return value;
+            return rnd.Next(min, max);
         }
         public static DateTime DTNow_sTrim()
         {
@@ -52,8 +51,7 @@ namespace ObteMex
         {
             // Splitting with an empty separator array splits on any whitespace, so "a b\tc"
             // becomes "abc".
-            var nospaces = string.Join("", val.Split(new char[0], StringSplitOptions.RemoveEmptyEntries));
-            return nospaces;
+            return string.Join("", val.Split(new char[0], StringSplitOptions.RemoveEmptyEntries));
         }
 
         /// <summary>

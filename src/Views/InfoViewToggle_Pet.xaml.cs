@@ -55,7 +55,7 @@ namespace ObteMex.Views
 
         public static ViewCell GetViewCell(PetInfo pet)
         {
-            return new ViewCell { View = new InfoViewToggle_Pet((pet)) };
+            return new ViewCell { View = new InfoViewToggle_Pet(pet) };
         }
     }
 }

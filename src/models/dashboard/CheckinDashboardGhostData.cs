@@ -40,8 +40,7 @@ namespace ObteMex.models.dashboard
             {
                 // Arguments are reordered: pet name and optional " - service" on the first line,
                 // customer name on the second. A blank or whitespace service adds nothing.
-                String txt = String.Format("{1}{2}\n{0}", dataObj.customer.Name, dataObj.pet.name, String.IsNullOrWhiteSpace(dataObj.service) ? "" : String.Format(" - {0}", dataObj.service));
-                return txt;
+                return String.Format("{1}{2}\n{0}", dataObj.customer.Name, dataObj.pet.name, String.IsNullOrWhiteSpace(dataObj.service) ? "" : String.Format(" - {0}", dataObj.service));
             }
         }
         public FormattedString ColorCodeText
