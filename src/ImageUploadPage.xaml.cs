@@ -4,7 +4,6 @@ using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static ObteMex.NetworkCom;
 
 namespace ObteMex
 {
